@@ -243,7 +243,7 @@ namespace Zenveza.Api
             XPathNavigator data_navigator = null; //the xpath-navigator containing the datasource
             try
             {
-                XmlNameTable xnt = new NameTable();
+                var xnt = new NameTable();
                 new lanraVikXsltContext(xnt, null);
                 XmlReaderSettings settings = new XmlReaderSettings() { NameTable = xnt };
 
@@ -418,7 +418,7 @@ namespace Zenveza.Api
                 if (disposing)
                 {
                     GC.SuppressFinalize(this);
-                    this._template.Dispose();
+                    ((IDisposable)this._template).Dispose();
                     this._template = null;
                 }
 

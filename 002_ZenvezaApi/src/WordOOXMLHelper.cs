@@ -451,7 +451,7 @@ namespace Zenveza.Api
             foreach (var contentControl in part.RootElement.Descendants<SdtElement>().ToList())
             {
                 var idAsString = FixWordElementId(contentControl.ChildElements.OfType<SdtProperties>().First().ChildElements.OfType<SdtId>().First().Val.Value);
-                var fdControl = tplConfig.ControlInfoSet.Where((ControlInfo.lanraVikControlInfo ci) => ci.Id == idAsString).Where((ControlInfo.lanraVikControlInfo ci) => ci.ControlType == lanraVikControlType.ImportTemplate2).FirstOrDefault();
+                var fdControl = tplConfig.ControlInfoSet.Where((ControlInfo.lanraVikControlInfo ci) => ci.Id == idAsString).Where((ControlInfo.lanraVikControlInfo ci) => ci.ControlType == lanraVikControlType.ImportTemplate).FirstOrDefault();
                 if (fdControl != null)
                 {
                     OpenXmlElement openXmlElement = contentControl;
@@ -503,7 +503,7 @@ namespace Zenveza.Api
                         var stylePostFix = fdControl.Label.Replace(" ", "");
 
                         ImportStyles(wordTemplate, doc, stylePostFix);
-                        if (subTemplate.ResourceType == ResourceType.Template)
+                        if (subTemplate.ResourceType == ResourceType.OoxmlDocumentTemplate)
                         {
                             Flatten(wordTemplate);
                         }
