@@ -30,11 +30,16 @@ namespace Zenveza.Api.Tests
         }
 
         [Fact]
-        public void NoLicenseTextIsRefused()
+        public void UnreadableOrMalformedLicenseIsRefused()
         {
-            Assert.Throws<InvalidOperationException>(() => License.ApplyLicense("not a licence"));
-            Assert.Throws<ArgumentNullException>(() => License.ApplyLicense(new MemoryStream(Encoding.UTF8.GetBytes("  "))));
-            Assert.Throws<ArgumentNullException>(() => License.ApplyLicense((Stream)null));
+            var closed = new MemoryStream();
+            closed.Dispose();
+
+            var ex = Assert.Throws<InvalidOperationException>(() => License.ApplyLicense(closed));
+
+            Assert.StartsWith("Failed to read license stream", ex.Message);
+            ex = Assert.Throws<InvalidOperationException>(() => License.ApplyLicense(new MemoryStream(Encoding.UTF8.GetBytes("not a licence"))));
+            Assert.IsType<ArgumentException>(ex.InnerException);
         }
     }
 }
