@@ -18,6 +18,10 @@ namespace Zenveza.WordAddIn {
         private Globals() {
         }
         
+        private static ThisAddIn _ThisAddIn;
+        
+        private static global::Microsoft.Office.Tools.Word.ApplicationFactory _factory;
+        
         /// <summary>
         /// Set once at startup. A second assignment throws NotSupportedException, so the add-in
         /// instance cannot be replaced.

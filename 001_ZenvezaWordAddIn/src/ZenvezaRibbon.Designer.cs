@@ -333,5 +333,25 @@ namespace Zenveza.WordAddIn
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup groupSettings;
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup groupTest;
         internal Microsoft.Office.Tools.Ribbon.RibbonGroup groupLogOn;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnSave;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnClose;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnInsertValueOf;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnInsertForEach;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnInsertIf;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnInsertUseContext;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnInsertImageOf;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnInsertBarcodeOf;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnInsertImportTemplate;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnTemplateConfig;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnDirectEdit;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnShowProperties;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnValidate;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnTest;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnBeta;
+        internal Microsoft.Office.Tools.Ribbon.RibbonMenu mnuZenveza;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnAbout;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnQuickStart;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnDocumentation;
+        internal Microsoft.Office.Tools.Ribbon.RibbonButton btnLicense;
     }
 }
