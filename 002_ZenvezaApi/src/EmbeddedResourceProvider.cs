@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -39,27 +40,21 @@ namespace Zenveza.Api
         }
 
         /// <summary>
-        /// Creates a new async-stream for the given resource
+        /// Opens the resource from the assembly when it lies below the base uri and the assembly holds it
         /// </summary>
-        /// <param name="resourceUri">absolute or relative Uri</param>
-        public override async Task<ResourceStream> GetResourceAsync(Uri resourceUri)
+        /// <param name="absoluteResourceUri">absolute Uri</param>
+        protected override async Task<Stream> GetResourceStreamAsync(Uri absoluteResourceUri)
         {
             //determine resourcename & check if it's really an internal resource and check if we can get it from the assembly
-            if (!resourceUri.IsAbsoluteUri || this.BaseUri.IsBaseOf(resourceUri))
+            if (this.BaseUri.IsBaseOf(absoluteResourceUri))
             {
-                var relUri = resourceUri.IsAbsoluteUri ? this.BaseUri.MakeRelativeUri(resourceUri) : resourceUri;
-
-                var resName = _asmPath + (relUri.OriginalString[0] == '/' ? string.Empty : ".") + relUri.OriginalString.Replace('/', '.');
-                var resStream = _asmResources.GetManifestResourceStream(resName);
-
+                var relUri = this.BaseUri.MakeRelativeUri(absoluteResourceUri);
+                var resStream = _asmResources.GetManifestResourceStream(_asmPath + "." + relUri.OriginalString.Replace('/', '.'));
                 if (resStream != null)
-                {
-                    return await base.GetResourceAsync(resourceUri, resStream).ConfigureAwait(false);
-                }
+                    return resStream;
             }
 
-            return await base.GetResourceAsync(resourceUri).ConfigureAwait(false);
+            return await base.GetResourceStreamAsync(absoluteResourceUri).ConfigureAwait(false);
         }
-
     }
 }

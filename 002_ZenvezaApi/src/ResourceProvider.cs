@@ -288,7 +288,7 @@ namespace Zenveza.Api
             return null;
         }
 
-        private async Task<Stream> GetResourceStreamAsync(Uri absoluteResourceUri)
+        protected virtual async Task<Stream> GetResourceStreamAsync(Uri absoluteResourceUri)
         {
             if (absoluteResourceUri == null)
                 throw new ArgumentNullException("absoluteResourceUri");

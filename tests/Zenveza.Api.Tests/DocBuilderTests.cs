@@ -129,5 +129,162 @@ namespace Zenveza.Api.Tests
             }
             Assert.Equal(6, log.Count(l => l.ProcessingResult == ProcessingResultType.Success));
         }
+        [Fact]
+        public void ForEach_RepeatsItsContentPerNode_SortedAndWithPosition()
+        {
+            var tbl = "<w:tbl>" + Sdt(10, "<w:tr><w:tc>" + P(Sdt(11, R("#"))) + "</w:tc><w:tc>" + P(Sdt(12, R("n"))) + "</w:tc></w:tr>") + "</w:tbl>";
+            var body = BuildMain(tbl + P(Sdt(13, Sdt(14, R("n")) + R(","))),
+                Ci(T.ForEach, 10, "Order/Items/Item", "sortSelect", "Qty", "sortDataType", "number", "sortOrder", "descending"),
+                Ci(T.ValueOf, 11, "fd:position()"), Ci(T.ValueOf, 12, "Name"), Ci(T.ForEach, 13, "item", "simplePath", "1"), Ci(T.ValueOf, 14, "Name")).Document.Body;
+            Assert.Equal(new[] { "1Cup", "2Ink", "3Pen" }, body.Descendants<DocumentFormat.OpenXml.Wordprocessing.TableRow>().Select(r => r.InnerText));
+            Assert.Equal("Pen,Cup,Ink,", body.Elements<DocumentFormat.OpenXml.Wordprocessing.Paragraph>().Single().InnerText);
+        }
+
+        [Fact]
+        public void If_KeepsItsContentOnlyWhenTheConditionHolds()
+        {
+            var body = BuildMain(P(Sdt(20, R("paid"))) + Sdt(21, P(R("big"))), Ci(T.If, 20, "Order/Paid = 'true'"), Ci(T.If, 21, "Order/Total > 5000")).Document.Body;
+            Assert.Equal("paid", body.InnerText);
+        }
+
+        [Fact]
+        public void UseContext_EvaluatesItsContentOnTheFirstSelectedNode()
+        {
+            var body = BuildMain(Sdt(30, P(Sdt(31, R("x")))), Ci(T.UseContext, 30, "Order/Items/Item[Qty > 5]"), Ci(T.ValueOf, 31, "concat(Name, Qty, fd:position())")).Document.Body;
+            Assert.Equal("Cup101", body.InnerText);
+        }
+
+        [Fact]
+        public void ImageOf_TakesThePictureFromBase64DataAFixedAddressOrAnAddressInTheData()
+        {
+            File.WriteAllBytes(Path.Combine(_dir, "img.png"), Png);
+            Template("t.docx", P(Sdt(40, Pic)) + P(Sdt(41, Pic)) + P(Sdt(42, Pic)),
+                null, Ci(T.ImageOf, 40, "Order/Logo"), Ci(T.ImageOf, 41, null, "uri", "img.png", "lockW", "0"), Ci(T.ImageOf, 42, null, "uriPath", "Order/Img"));
+            var data = Xml.Replace("</Order>", "<Logo>" + Convert.ToBase64String(Png) + "</Logo><Img>img.png</Img></Order>");
+            using (var doc = WordprocessingDocument.Open(Build(DocBuilder.ForTemplate("t.docx", Folder), data), false))
+            {
+                var main = doc.MainDocumentPart;
+                var blips = main.Document.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Select(b => b.Embed.Value).ToList();
+                Assert.Equal(3, blips.Distinct().Count());
+                Assert.All(blips, id => Assert.Equal(Png, ReadAll(main.GetPartById(id))));
+                // an unlocked width follows the picture's aspect ratio (4 x 2 px)
+                Assert.Equal(new long[] { 952500, 1905000, 952500 }, main.Document.Descendants<DocumentFormat.OpenXml.Drawing.Wordprocessing.Extent>().Select(e => e.Cx.Value));
+            }
+        }
+
+        [Fact]
+        public void BarcodeOf_ReplacesThePictureWithABarcodeOfThePaddedValue()
+        {
+            var main = BuildMain(P(Sdt(50, Pic)), Ci(T.BarcodeOf, 50, "Order/No", "format", "QR", "padLeftChar", "0", "padLeftMaxLength", "6"));
+            var blip = main.Document.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Single();
+            using (var bmp = new Bitmap(new MemoryStream(ReadAll(main.GetPartById(blip.Embed)))))
+                Assert.Equal("000042", new ZXing.BarcodeReader().Decode(bmp).Text);
+        }
+
+        [Fact]
+        public void ImportTemplate_MergesTheNamedTemplateWithItsStylesPicturesAndPlaceholders()
+        {
+            Template("sub.docx", P("<w:pPr><w:pStyle w:val=\"B\"/></w:pPr>" + Sdt(1, R("v"))) + P(Pic), null, Ci(T.ValueOf, 1, "Order/No"));
+            var main = BuildMain(P(R("before")) + Sdt(60, P(R("[import]"))) + P(R("after")), Ci(T.ImportTemplate, 60, null, "template", "sub.docx"));
+            var paras = main.Document.Body.Elements<DocumentFormat.OpenXml.Wordprocessing.Paragraph>().ToList();
+            Assert.Equal(new[] { "before", "42", "", "after" }, paras.Select(p => p.InnerText));
+            Assert.Equal("BImportTemplate_60", paras[1].ParagraphProperties.ParagraphStyleId.Val.Value);
+            Assert.Contains(main.StyleDefinitionsPart.Styles.Elements<DocumentFormat.OpenXml.Wordprocessing.Style>(), st => st.StyleId == "BImportTemplate_60");
+            Assert.Equal(Png, ReadAll(main.GetPartById(paras[2].Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Single().Embed)));
+        }
+
+        [Fact]
+        public void Build_RefusesDataThatIsNotXmlOrJson()
+        {
+            Template("t.docx", P(R("x")), null);
+            var builder = DocBuilder.ForTemplate("t.docx", Folder);
+            Assert.Equal(Types.FaultType.DataFormatInvalid, Assert.Throws<TemplateProcessingException>(() => Build(builder, "<Order>")).FaultType);
+            Assert.Equal(Types.FaultType.DataFormatInvalid, Assert.Throws<TemplateProcessingException>(() => Build(builder, "{\"a\":", DataFormat.Json)).FaultType);
+        }
+
+        [Fact]
+        public void Build_StopsAtAFailingQuery_NamingThePlaceholderInExceptionAndLog()
+        {
+            Template("t.docx", P(Sdt(1, R("x"))), null, Ci(T.ValueOf, 1, "Order/["));
+            var log = new ProcessingLog();
+            var ex = Assert.Throws<TemplateProcessingException>(() => Build(DocBuilder.ForTemplate("t.docx", Folder), Xml, log: log));
+            Assert.Contains("ValueOf_1", ex.InnerException.Message);
+            Assert.Contains(log, l => l.ElementName == "ValueOf_1" && l.ProcessingResult == ProcessingResultType.Error);
+        }
+
+        [Fact]
+        public void Build_WithFreeLicence_RefusesMoreThan15Paragraphs()
+        {
+            Template("t.docx", Sdt(1, string.Concat(Enumerable.Repeat(P(R("x")), 6))), null, Ci(T.ForEach, 1, "Order/Items/Item"));
+            var ex = Assert.Throws<TemplateProcessingException>(() => Build(DocBuilder.ForTemplate("t.docx", Folder), Xml));
+            Assert.IsType<InvalidOperationException>(ex.InnerException);
+        }
+
+        [Fact]
+        public void ForTemplate_FailsWhenAnImportedTemplateIsMissing()
+        {
+            Template("t.docx", Sdt(1, P(R("x"))), null, Ci(T.ImportTemplate, 1, null, "template", "missing.docx"));
+            Assert.ThrowsAny<IOException>(() => DocBuilder.ForTemplate("t.docx", Folder));
+        }
+
+        [Fact]
+        public void Templates_PicturesAndImports_LoadOverHttp()
+        {
+            File.WriteAllBytes(Path.Combine(_dir, "img.png"), Png);
+            Template("sub.docx", P(Sdt(1, R("v"))), null, Ci(T.ValueOf, 1, "Order/No"));
+            Template("t.docx", Sdt(2, P(R("i"))) + P(Sdt(3, Pic)), null, Ci(T.ImportTemplate, 2, null, "template", "sub.docx"), Ci(T.ImageOf, 3, null, "uri", "img.png"));
+            var tcp = new TcpListener(IPAddress.Loopback, 0);
+            tcp.Start();
+            var prefix = $"http://127.0.0.1:{((IPEndPoint)tcp.LocalEndpoint).Port}/";
+            tcp.Stop();
+            using (var http = new HttpListener())
+            {
+                http.Prefixes.Add(prefix);
+                http.Start();
+                System.Threading.Tasks.Task.Run(async () =>
+                {
+                    while (http.IsListening)
+                    {
+                        var c = await http.GetContextAsync();
+                        var b = File.ReadAllBytes(Path.Combine(_dir, c.Request.Url.AbsolutePath.TrimStart('/')));
+                        c.Response.OutputStream.Write(b, 0, b.Length);
+                        c.Response.Close();
+                    }
+                });
+                using (var doc = WordprocessingDocument.Open(Build(DocBuilder.ForTemplate(prefix + "t.docx", new ResourceProvider(new Uri(prefix), false)), Xml), false))
+                {
+                    var main = doc.MainDocumentPart;
+                    Assert.Equal("42", main.Document.Body.InnerText);
+                    Assert.Equal(Png, ReadAll(main.GetPartById(main.Document.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Single().Embed)));
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("invoice.xml", DataFormat.Xml)]
+        [InlineData("invoice.json", DataFormat.Json)]
+        public void ExampleTemplate_FromEmbeddedResources_ShowsTheDataInTextAndPictures(string dataName, DataFormat format)
+        {
+            var asm = typeof(DocBuilderTests).Assembly;
+            var output = new MemoryStream();
+            DocBuilder.ForTemplate("Invoice.docx", new EmbeddedResourceProvider(asm)).Build(asm.GetManifestResourceStream("Zenveza.Api.Tests." + dataName), format, output, DocumentFileFormat.DOCX);
+            using (var doc = WordprocessingDocument.Open(output, false))
+            {
+                var main = doc.MainDocumentPart;
+                Assert.Equal("Invoice 2024-017From: Example Ltd, 1 Main Street, BernTo: Ann Smith, BaselItemPrice1. Cup8.002. Pen2.50Total: 10.50, due 30 April 2024Paid with thanks.  ", main.Document.Body.InnerText);
+                Assert.Equal("Invoice 2024-017 - Ann Smith", main.HeaderParts.Single().Header.InnerText);
+                Assert.Equal(2, main.Document.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Select(b => b.Embed.Value).Count(id => id.StartsWith("rel")));
+            }
+        }
+
+        static byte[] ReadAll(OpenXmlPart part)
+        {
+            using (var s = part.GetStream())
+            using (var ms = new MemoryStream())
+            {
+                s.CopyTo(ms);
+                return ms.ToArray();
+            }
+        }
     }
 }
