@@ -119,18 +119,19 @@ namespace Zenveza.WordAddIn
             var controlType = WdContentControlType.wdContentControlRichText;
             bool hasContent = false;
 
-            // Image, Parent and Repeater keep the selection as their content and stay unlocked.
-            // Barcode and Signature become picture controls. All other types are locked rich-text
-            // controls.
+            // ForEach, If, UseContext and ImageOf keep the selection as their content and stay
+            // unlocked. BarcodeOf and Signature become picture controls. All other types are
+            // locked rich-text controls.
             switch (ccType)
             {
-                case lanraVikControlType.Image:
-                case lanraVikControlType.Parent:
-                case lanraVikControlType.Repeater:
+                case lanraVikControlType.ForEach:
+                case lanraVikControlType.If:
+                case lanraVikControlType.UseContext:
+                case lanraVikControlType.ImageOf:
                     hasContent = true;
                     break;
 
-                case lanraVikControlType.Barcode:
+                case lanraVikControlType.BarcodeOf:
                 case lanraVikControlType.Signature:
                     controlType = WdContentControlType.wdContentControlPicture;
                     break;
@@ -238,9 +239,9 @@ namespace Zenveza.WordAddIn
 
                             ccPicture.Title = label;
                             ccPicture.ShowInsertPictureIcon = false;
-                            // Barcode gets the barcode image. Signature gets the generic
+                            // BarcodeOf gets the barcode image. Signature gets the generic
                             // placeholder image.
-                            ccPicture.Image = ccType == lanraVikControlType.Barcode ? Resources.barcode : Resources.ImageOfPlaceholder;
+                            ccPicture.Image = ccType == lanraVikControlType.BarcodeOf ? Resources.barcode : Resources.ImageOfPlaceholder;
 
                             vstoCC = ccPicture;
                             break;
@@ -451,7 +452,7 @@ namespace Zenveza.WordAddIn
             return newImage;
         }
 
-        public static string GetZenvezaIdForCC(OOXMLSdtShorthand.SdtElement elementCurrent)
+        public static string GetZenvezaIdForCC(this OOXMLSdtShorthand.SdtElement elementCurrent)
         {
             if (elementCurrent == null)
             {
@@ -618,14 +619,14 @@ namespace Zenveza.WordAddIn
             switch (format)
             {
                 // Doc results are written as .docx and therefore open in Word.
-                case DocumentFileFormat.Doc:
-                case DocumentFileFormat.Docx:
+                case DocumentFileFormat.DOC:
+                case DocumentFileFormat.DOCX:
                     return ".docx";
 
-                case DocumentFileFormat.Pdf:
+                case DocumentFileFormat.PDF:
                     return ".pdf";
 
-                case DocumentFileFormat.Xps:
+                case DocumentFileFormat.XPS:
                     return ".xps";
 
                 default:

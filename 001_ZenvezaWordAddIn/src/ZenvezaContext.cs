@@ -115,7 +115,7 @@ namespace Zenveza.WordAddIn
 
                     try
                     {
-                        WordUtil.OpenDocument(resultFormatted, application, "Result - " + templateName, outputFormat, readOnly: true);
+                        WordUtil.OpenDocument(resultFormatted, application, "Result - " + templateName, outputFormat, asReadonly: true);
                     }
                     catch (Exception exc)
                     {
