@@ -1,5 +1,5 @@
 // Part of the stand-in for Word's object model: the main story of a .docx as Word counts it (one character per
-// text character, tab, break and picture, one per paragraph mark), and the edits Word makes on it.
+// text character, tab, break, picture and content control tag, one per paragraph mark), and the edits Word makes on it.
 using System;
 using System.Collections.Generic;
 using System.Drawing.Imaging;
@@ -13,16 +13,20 @@ using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Microsoft.Office.Interop.Word
 {
+    /// <summary>A character: run content, a paragraph's mark, or a content control's start or end tag (Element is the sdt).</summary>
     internal sealed class Atom
     {
         public OpenXmlElement Element;
         public int Start, Length;
+        public bool IsEnd;
         public int End => Start + Length;
-        /// <summary>The paragraph that holds the character, or whose mark it is.</summary>
-        public W.Paragraph Paragraph => Element as W.Paragraph ?? Element.Ancestors<W.Paragraph>().First();
+        public bool IsBlockTag => Element is W.SdtElement && !(Element is W.SdtRun);
+        /// <summary>The paragraph that holds the character (a block control's first or last one for its tags).</summary>
+        public W.Paragraph Paragraph => Element as W.Paragraph ?? Element.Ancestors<W.Paragraph>().FirstOrDefault()
+            ?? (IsEnd ? Element.Descendants<W.Paragraph>().LastOrDefault() : Element.Descendants<W.Paragraph>().FirstOrDefault());
     }
 
-    /// <summary>The span of a content control's content; a block control's ends before its last paragraph mark.</summary>
+    /// <summary>The span of a content control's content, between its tags.</summary>
     internal sealed class Span
     {
         public W.SdtElement Element;
@@ -50,11 +54,11 @@ namespace Microsoft.Office.Interop.Word
             return layout;
         }
 
-        private static void Add(StoryLayout layout, OpenXmlElement el, int length)
+        private static void Add(StoryLayout layout, OpenXmlElement el, int length, bool isEnd = false)
         {
             if (length > 0)
             {
-                layout.Atoms.Add(new Atom { Element = el, Start = layout.Length, Length = length });
+                layout.Atoms.Add(new Atom { Element = el, Start = layout.Length, Length = length, IsEnd = isEnd });
                 layout.Length += length;
             }
         }
@@ -78,13 +82,15 @@ namespace Microsoft.Office.Interop.Word
                     Add(layout, p, 1);
                     break;
                 case W.SdtElement sdt:
+                    Add(layout, sdt, 1);
                     var span = new Span { Element = sdt, Start = layout.Length };
                     layout.Sdts.Add(span);
                     foreach (var c in sdt.ChildElements.Where(c => !(c is W.SdtProperties)))
                     {
                         Walk(c, layout);
                     }
-                    span.End = sdt is W.SdtBlock && layout.Length > span.Start ? layout.Length - 1 : layout.Length;
+                    span.End = layout.Length;
+                    Add(layout, sdt, 1, true);
                     break;
                 default:
                     foreach (var c in el.ChildElements)
@@ -100,7 +106,8 @@ namespace Microsoft.Office.Interop.Word
             var text = new StringBuilder();
             foreach (var a in Layout(doc).Atoms.Where(a => a.End > start && a.Start < end))
             {
-                string s = a.Element is W.Text t ? t.Text : a.Element is W.Paragraph ? "\r" : a.Element is W.TabChar ? "\t"
+                string s = a.Element is W.Text t ? t.Text : a.Element is W.Paragraph ? "\r" : a.Element is W.SdtElement ? (a.IsEnd ? "]" : "[")
+                    : a.Element is W.TabChar ? "\t"
                     : a.Element is W.Break || a.Element is W.CarriageReturn ? "\v" : "\u0001";
                 int from = Math.Max(start - a.Start, 0);
                 text.Append(s, from, Math.Min(end, a.End) - a.Start - from);
@@ -110,11 +117,27 @@ namespace Microsoft.Office.Interop.Word
 
         /// <summary>
         /// Splits runs so that the content from pos on starts a run of its own, and gives where new run content goes:
-        /// before that run in its parent, or at the end of the paragraph when pos is at its mark.
+        /// before that run or control in its parent, or at the end of the paragraph or control whose mark or end tag is at pos.
+        /// A block control's tags are stepped over, to the next character that can take run content.
         /// </summary>
         private static (OpenXmlElement Parent, OpenXmlElement Before) At(Document doc, int pos)
         {
-            var a = Layout(doc).At(pos);
+            var layout = Layout(doc);
+            var atoms = layout.Atoms;
+            int i = atoms.IndexOf(layout.At(pos)), j = i;
+            while (j < atoms.Count && atoms[j].IsBlockTag)
+            {
+                j++;
+            }
+            while (j == atoms.Count && atoms[i].IsBlockTag)
+            {
+                i--;
+            }
+            var a = atoms[j < atoms.Count ? j : i];
+            if (a.Element is W.SdtElement sdt)
+            {
+                return a.IsEnd ? (sdt.LastChild, null) : (sdt.Parent, sdt);
+            }
             if (a.Element is W.Paragraph p)
             {
                 return (p, null);
@@ -195,12 +218,15 @@ namespace Microsoft.Office.Interop.Word
                     sdt.LastChild.Append(new W.Run(new W.Text("Click or tap here to enter text.")));
                 }
             }
-            else if (layout.At(s).Paragraph != layout.At(e - 1).Paragraph || layout.At(e - 1).Element is W.Paragraph)
+            else if (layout.At(s).Paragraph != layout.At(e - 1).Paragraph || layout.At(e - 1).Element is W.Paragraph || layout.At(e - 1).IsBlockTag)
             {
-                W.Paragraph first = layout.At(s).Paragraph, last = layout.At(e - 1).Paragraph;
-                if (first.Parent != last.Parent)
+                Atom a = layout.At(s), b = layout.At(e - 1);
+                OpenXmlElement first = a.IsBlockTag ? a.Element : a.Paragraph, last = b.IsBlockTag ? b.Element : b.Paragraph;
+                while (first.Parent != last.Parent)
                 {
-                    throw new COMException("The selection crosses the bounds of a content control.");
+                    int depth = first.Ancestors().Count() - last.Ancestors().Count();
+                    first = depth >= 0 ? first.Parent : first;
+                    last = depth <= 0 ? last.Parent : last;
                 }
                 sdt = new W.SdtBlock(props, new W.SdtContentBlock());
                 first.InsertBeforeSelf(sdt);
@@ -220,16 +246,14 @@ namespace Microsoft.Office.Interop.Word
             }
             doc.Changes++;
             var cc = new ContentControl(doc, sdt);
-            var range = cc.Range;
-            sel.Start = range.Start;
-            sel.End = range.End;
+            sel.Start = sel.End = cc.Range.End + 1;
             return cc;
         }
 
-        /// <summary>Deletes start..end: whole content controls in it, its characters, and its paragraph marks by joining paragraphs.</summary>
+        /// <summary>Deletes start..end: content controls with both tags in it, its characters, and its paragraph marks by joining paragraphs.</summary>
         public static void Delete(Document doc, int start, int end)
         {
-            foreach (var span in Layout(doc).Sdts.Where(x => start <= x.Start && x.End <= end && (x.Length > 0 || (start < x.Start && x.End < end))))
+            foreach (var span in Layout(doc).Sdts.Where(x => start < x.Start && x.End < end))
             {
                 span.Element.Remove();
             }
@@ -238,7 +262,7 @@ namespace Microsoft.Office.Interop.Word
             for (int i = atoms.Count - 1; i >= 0; i--)
             {
                 var a = atoms[i];
-                if (a.End <= start || a.Start >= end)
+                if (a.End <= start || a.Start >= end || a.Element is W.SdtElement)
                 {
                     continue;
                 }
@@ -250,7 +274,7 @@ namespace Microsoft.Office.Interop.Word
                 }
                 else if (a.Element is W.Paragraph p)
                 {
-                    if (i + 1 < atoms.Count)
+                    if (i + 1 < atoms.Count && !atoms[i + 1].IsBlockTag)
                     {
                         Move(paragraphs[i + 1].ChildElements.Where(c => !(c is W.ParagraphProperties)), p);
                         paragraphs[i + 1].Remove();
@@ -264,13 +288,18 @@ namespace Microsoft.Office.Interop.Word
             doc.Changes++;
         }
 
-        /// <summary>Replaces the control's content by one run (in a paragraph for a block control).</summary>
+        /// <summary>Replaces the control's content by one run (in a paragraph for a block control); a selection after it moves along.</summary>
         public static void SetContent(ContentControl cc, W.Run run)
         {
+            var sel = cc.Document.ActiveWindow.Selection;
+            int oldEnd = cc.Range.End;
             var content = cc.Element.ChildElements.First(c => c.LocalName == "sdtContent");
             content.RemoveAllChildren();
             content.Append(cc.Element is W.SdtBlock ? new W.Paragraph(run) : (OpenXmlElement)run);
             cc.Document.Changes++;
+            int delta = cc.Range.End - oldEnd;
+            sel.Start += sel.Start > oldEnd ? delta : 0;
+            sel.End += sel.End > oldEnd ? delta : 0;
         }
 
         /// <summary>Makes the image the control's content: an inline picture of its size at 96 dpi.</summary>

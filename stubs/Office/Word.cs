@@ -1,6 +1,7 @@
 // Stand-in for Word's object model (Microsoft.Office.Interop.Word): the members the add-in and the host call.
 // Each document is a real .docx package held in memory (DocumentFormat.OpenXml). Offsets count the characters
-// of the main story with one for each paragraph mark, as Word does; content controls are the package's w:sdt.
+// of the main story with one for each paragraph mark, as Word does; content controls are the package's w:sdt,
+// their start and end tags one character each.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -220,7 +221,7 @@ namespace Microsoft.Office.Interop.Word
         public int Start { get; set; }
         public int End { get; set; }
 
-        /// <summary>The text with \r for each paragraph mark and \u0001 for each picture.</summary>
+        /// <summary>The text with \r for each paragraph mark, \u0001 for each picture, [ and ] for content control tags.</summary>
         public string Text => Story.Text(Document, Start, End);
 
         /// <summary>The innermost content control holding the whole range.</summary>
