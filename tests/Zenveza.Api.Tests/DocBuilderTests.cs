@@ -10,7 +10,9 @@ using DocumentFormat.OpenXml.Packaging;
 using Xunit;
 using Zenveza.Api;
 using Zenveza.Api.ControlInfo;
+using A = DocumentFormat.OpenXml.Drawing;
 using T = Zenveza.Api.lanraVikControlType;
+using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Zenveza.Api.Tests
 {
@@ -118,17 +120,18 @@ namespace Zenveza.Api.Tests
             using (var doc = WordprocessingDocument.Open(Build(DocBuilder.ForTemplate("t.docx", Folder), Xml, log: log), false))
             {
                 var body = doc.MainDocumentPart.Document.Body;
-                var paras = body.Elements<DocumentFormat.OpenXml.Wordprocessing.Paragraph>().ToList();
+                var paras = body.Elements<W.Paragraph>().ToList();
                 Assert.Equal("1.234,50", paras[0].InnerText);
-                Assert.NotNull(paras[0].Descendants<DocumentFormat.OpenXml.Wordprocessing.Bold>().SingleOrDefault());
+                Assert.NotNull(paras[0].Descendants<W.Bold>().SingleOrDefault());
                 Assert.Equal("ab", paras[1].InnerText);
-                Assert.Single(paras[1].Descendants<DocumentFormat.OpenXml.Wordprocessing.Break>());
+                Assert.Single(paras[1].Descendants<W.Break>());
                 Assert.Equal("01. März42", paras[2].InnerText);
-                Assert.Empty(body.Descendants<DocumentFormat.OpenXml.Wordprocessing.SdtElement>());
+                Assert.Empty(body.Descendants<W.SdtElement>());
                 Assert.Equal("Nr. 42", doc.MainDocumentPart.HeaderParts.Single().Header.InnerText);
             }
             Assert.Equal(6, log.Count(l => l.ProcessingResult == ProcessingResultType.Success));
         }
+
         [Fact]
         public void ForEach_RepeatsItsContentPerNode_SortedAndWithPosition()
         {
@@ -136,8 +139,8 @@ namespace Zenveza.Api.Tests
             var body = BuildMain(tbl + P(Sdt(13, Sdt(14, R("n")) + R(","))),
                 Ci(T.ForEach, 10, "Order/Items/Item", "sortSelect", "Qty", "sortDataType", "number", "sortOrder", "descending"),
                 Ci(T.ValueOf, 11, "fd:position()"), Ci(T.ValueOf, 12, "Name"), Ci(T.ForEach, 13, "item", "simplePath", "1"), Ci(T.ValueOf, 14, "Name")).Document.Body;
-            Assert.Equal(new[] { "1Cup", "2Ink", "3Pen" }, body.Descendants<DocumentFormat.OpenXml.Wordprocessing.TableRow>().Select(r => r.InnerText));
-            Assert.Equal("Pen,Cup,Ink,", body.Elements<DocumentFormat.OpenXml.Wordprocessing.Paragraph>().Single().InnerText);
+            Assert.Equal(new[] { "1Cup", "2Ink", "3Pen" }, body.Descendants<W.TableRow>().Select(r => r.InnerText));
+            Assert.Equal("Pen,Cup,Ink,", body.Elements<W.Paragraph>().Single().InnerText);
         }
 
         [Fact]
@@ -164,11 +167,11 @@ namespace Zenveza.Api.Tests
             using (var doc = WordprocessingDocument.Open(Build(DocBuilder.ForTemplate("t.docx", Folder), data), false))
             {
                 var main = doc.MainDocumentPart;
-                var blips = main.Document.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Select(b => b.Embed.Value).ToList();
+                var blips = main.Document.Descendants<A.Blip>().Select(b => b.Embed.Value).ToList();
                 Assert.Equal(3, blips.Distinct().Count());
                 Assert.All(blips, id => Assert.Equal(Png, ReadAll(main.GetPartById(id))));
                 // an unlocked width follows the picture's aspect ratio (4 x 2 px)
-                Assert.Equal(new long[] { 952500, 1905000, 952500 }, main.Document.Descendants<DocumentFormat.OpenXml.Drawing.Wordprocessing.Extent>().Select(e => e.Cx.Value));
+                Assert.Equal(new long[] { 952500, 1905000, 952500 }, main.Document.Descendants<A.Wordprocessing.Extent>().Select(e => e.Cx.Value));
             }
         }
 
@@ -176,7 +179,7 @@ namespace Zenveza.Api.Tests
         public void BarcodeOf_ReplacesThePictureWithABarcodeOfThePaddedValue()
         {
             var main = BuildMain(P(Sdt(50, Pic)), Ci(T.BarcodeOf, 50, "Order/No", "format", "QR", "padLeftChar", "0", "padLeftMaxLength", "6"));
-            var blip = main.Document.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Single();
+            var blip = main.Document.Descendants<A.Blip>().Single();
             using (var bmp = new Bitmap(new MemoryStream(ReadAll(main.GetPartById(blip.Embed)))))
                 Assert.Equal("000042", new ZXing.BarcodeReader().Decode(bmp).Text);
         }
@@ -186,11 +189,11 @@ namespace Zenveza.Api.Tests
         {
             Template("sub.docx", P("<w:pPr><w:pStyle w:val=\"B\"/></w:pPr>" + Sdt(1, R("v"))) + P(Pic), null, Ci(T.ValueOf, 1, "Order/No"));
             var main = BuildMain(P(R("before")) + Sdt(60, P(R("[import]"))) + P(R("after")), Ci(T.ImportTemplate, 60, null, "template", "sub.docx"));
-            var paras = main.Document.Body.Elements<DocumentFormat.OpenXml.Wordprocessing.Paragraph>().ToList();
+            var paras = main.Document.Body.Elements<W.Paragraph>().ToList();
             Assert.Equal(new[] { "before", "42", "", "after" }, paras.Select(p => p.InnerText));
             Assert.Equal("BImportTemplate_60", paras[1].ParagraphProperties.ParagraphStyleId.Val.Value);
-            Assert.Contains(main.StyleDefinitionsPart.Styles.Elements<DocumentFormat.OpenXml.Wordprocessing.Style>(), st => st.StyleId == "BImportTemplate_60");
-            Assert.Equal(Png, ReadAll(main.GetPartById(paras[2].Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Single().Embed)));
+            Assert.Contains(main.StyleDefinitionsPart.Styles.Elements<W.Style>(), st => st.StyleId == "BImportTemplate_60");
+            Assert.Equal(Png, ReadAll(main.GetPartById(paras[2].Descendants<A.Blip>().Single().Embed)));
         }
 
         [Fact]
@@ -255,7 +258,7 @@ namespace Zenveza.Api.Tests
                 {
                     var main = doc.MainDocumentPart;
                     Assert.Equal("42", main.Document.Body.InnerText);
-                    Assert.Equal(Png, ReadAll(main.GetPartById(main.Document.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Single().Embed)));
+                    Assert.Equal(Png, ReadAll(main.GetPartById(main.Document.Descendants<A.Blip>().Single().Embed)));
                 }
             }
         }
@@ -273,7 +276,7 @@ namespace Zenveza.Api.Tests
                 var main = doc.MainDocumentPart;
                 Assert.Equal("Invoice 2024-017From: Example Ltd, 1 Main Street, BernTo: Ann Smith, BaselItemPrice1. Cup8.002. Pen2.50Total: 10.50, due 30 April 2024Paid with thanks.  ", main.Document.Body.InnerText);
                 Assert.Equal("Invoice 2024-017 - Ann Smith", main.HeaderParts.Single().Header.InnerText);
-                Assert.Equal(2, main.Document.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Select(b => b.Embed.Value).Count(id => id.StartsWith("rel")));
+                Assert.Equal(2, main.Document.Descendants<A.Blip>().Select(b => b.Embed.Value).Count(id => id.StartsWith("rel")));
             }
         }
 
