@@ -1,3 +1,4 @@
+// Part of the stand-in for GemBox.Document (see GemBox.Document.cs).
 using System;
 using System.Collections.Generic;
 using System.IO;
