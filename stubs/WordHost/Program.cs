@@ -210,8 +210,13 @@ namespace WordHost
                 _text.Text = _doc.Content.Text.Replace('\r', '\n').Replace('\v', '\n').Replace('\u0001', '\u25A3');
                 foreach (Word.ContentControl cc in _doc.ContentControls)
                 {
-                    _text.Select(cc.Range.Start - 1, cc.Range.End - cc.Range.Start + 2);
-                    _text.SelectionColor = Color.DarkOrange;
+                    // Line by line: a coloured span across a line break takes one character too many here.
+                    for (int start = cc.Range.Start - 1, end = cc.Range.End + 1, stop; start < end; start = stop + 1)
+                    {
+                        stop = _text.Text.IndexOf('\n', start, end - start) is int n && n >= 0 ? n : end;
+                        _text.Select(start, stop - start);
+                        _text.SelectionColor = Color.DarkOrange;
+                    }
                 }
                 var selection = _doc.ActiveWindow.Selection;
                 _text.Select(selection.Start, selection.End - selection.Start);
