@@ -1,4 +1,3 @@
-#pragma warning disable 414
 namespace Zenveza.WordAddIn {
     
     

@@ -18,9 +18,6 @@ namespace stdole
         int hPal { get; }
         /// <summary>1 for a bitmap.</summary>
         short Type { get; }
-        /// <summary>Width and height in HIMETRIC units, as OLE gives them.</summary>
-        int Width { get; }
-        int Height { get; }
     }
 }
 
@@ -34,13 +31,10 @@ namespace Microsoft.Office.Core
 
         private sealed class Picture : stdole.IPictureDisp
         {
-            private readonly Bitmap _bitmap;
-            public Picture(Bitmap bitmap) { _bitmap = bitmap; Handle = bitmap.GetHbitmap().ToInt64(); }
+            public Picture(Bitmap bitmap) { Handle = bitmap.GetHbitmap().ToInt64(); }
             public long Handle { get; }
             public int hPal => 0;
             public short Type => 1;
-            public int Width => _bitmap.Width * 2540 / 96;
-            public int Height => _bitmap.Height * 2540 / 96;
         }
     }
 
@@ -54,11 +48,6 @@ namespace Microsoft.Office.Core
             _main = main;
             _parts = parts?.ToList() ?? main.CustomXmlParts.Select(p => new CustomXMLPart(main, p)).ToList();
         }
-
-        public int Count => _parts.Count;
-
-        /// <summary>1-based, as in Office.</summary>
-        public CustomXMLPart this[object Index] => _parts[(int)Index - 1];
 
         public CustomXMLParts SelectByNamespace(string NamespaceURI) => new CustomXMLParts(_main, _parts.Where(p => p.NamespaceURI == NamespaceURI));
 
@@ -95,7 +84,7 @@ namespace Microsoft.Office.Core
             }
         }
 
-        public string NamespaceURI
+        internal string NamespaceURI
         {
             get
             {

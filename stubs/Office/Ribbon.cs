@@ -12,12 +12,7 @@ namespace Microsoft.Office.Tools.Ribbon
     public delegate void RibbonControlEventHandler(object sender, RibbonControlEventArgs e);
     public delegate void RibbonUIEventHandler(object sender, RibbonUIEventArgs e);
 
-    public class RibbonControlEventArgs : EventArgs
-    {
-        internal RibbonControlEventArgs(RibbonControl control) { Control = control; }
-
-        public RibbonControl Control { get; }
-    }
+    public class RibbonControlEventArgs : EventArgs { }
 
     public class RibbonUIEventArgs : EventArgs { }
 
@@ -100,7 +95,7 @@ namespace Microsoft.Office.Tools.Ribbon
 
         public event RibbonControlEventHandler Click;
 
-        internal void OnClick() => Click?.Invoke(this, new RibbonControlEventArgs(this));
+        internal void OnClick() => Click?.Invoke(this, new RibbonControlEventArgs());
     }
 
     public class RibbonMenu : RibbonControl

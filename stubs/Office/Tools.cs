@@ -49,8 +49,6 @@ namespace Microsoft.Office.Tools
 
     public class CustomTaskPane : IDisposable
     {
-        private bool _visible;
-
         internal CustomTaskPane(UserControl control, string title, object window)
         {
             Control = control;
@@ -63,21 +61,7 @@ namespace Microsoft.Office.Tools
         /// <summary>The Word window the pane belongs to.</summary>
         public object Window { get; }
         public int Width { get; set; } = 320;
-
-        public bool Visible
-        {
-            get => _visible;
-            set
-            {
-                if (_visible != value)
-                {
-                    _visible = value;
-                    VisibleChanged?.Invoke(this, EventArgs.Empty);
-                }
-            }
-        }
-
-        public event EventHandler VisibleChanged;
+        public bool Visible { get; set; }
 
         public void Dispose() => Control.Dispose();
     }
@@ -85,11 +69,6 @@ namespace Microsoft.Office.Tools
     public class CustomTaskPaneCollection : IEnumerable<CustomTaskPane>, IDisposable
     {
         private readonly List<CustomTaskPane> _panes = new List<CustomTaskPane>();
-
-        public int Count => _panes.Count;
-        public CustomTaskPane this[int index] => _panes[index];
-
-        public CustomTaskPane Add(UserControl control, string title) => Add(control, title, null);
 
         public CustomTaskPane Add(UserControl control, string title, object window)
         {
@@ -173,20 +152,14 @@ namespace Microsoft.Office.Tools.Word
 
     public class PictureContentControl : ContentControlBase
     {
-        private System.Drawing.Image _image;
-
         internal PictureContentControl(MSWord.ContentControl inner) : base(inner) { }
 
         public bool ShowInsertPictureIcon { get; set; } = true;
 
+        /// <summary>Becomes the control's picture.</summary>
         public System.Drawing.Image Image
         {
-            get => _image;
-            set
-            {
-                _image = value;
-                MSWord.Story.SetImage(InnerObject, value);
-            }
+            set => MSWord.Story.SetImage(InnerObject, value);
         }
     }
 }

@@ -14,13 +14,12 @@ using W = DocumentFormat.OpenXml.Wordprocessing;
 
 namespace Microsoft.Office.Interop.Word
 {
-    public enum WdContentControlType { wdContentControlRichText = 0, wdContentControlText = 1, wdContentControlPicture = 2 }
-    public enum WdCompatibilityMode { wdWord2003 = 11, wdWord2007 = 12, wdWord2010 = 14, wdWord2013 = 15 }
-    public enum WdColor { wdColorAutomatic = -16777216, wdColorOrange = 26367 }
+    public enum WdContentControlType { wdContentControlRichText = 0, wdContentControlPicture = 2 }
+    public enum WdCompatibilityMode { wdWord2003 = 11, wdWord2007 = 12 }
+    public enum WdColor { wdColorOrange = 26367 }
     public enum WdStoryType { wdMainTextStory = 1 }
 
     public delegate void ApplicationEvents4_DocumentChangeEventHandler();
-    public delegate void ApplicationEvents4_DocumentOpenEventHandler(Document Doc);
     public delegate void ApplicationEvents4_DocumentBeforeCloseEventHandler(Document Doc, ref bool Cancel);
     public delegate void ApplicationEvents4_DocumentBeforeSaveEventHandler(Document Doc, ref bool SaveAsUI, ref bool Cancel);
     public delegate void ApplicationEvents4_WindowSelectionChangeEventHandler(Selection Sel);
@@ -39,7 +38,6 @@ namespace Microsoft.Office.Interop.Word
 
         /// <summary>Raised when a document is created, opened, activated or closed.</summary>
         public event ApplicationEvents4_DocumentChangeEventHandler DocumentChange;
-        public event ApplicationEvents4_DocumentOpenEventHandler DocumentOpen;
         public event ApplicationEvents4_DocumentBeforeCloseEventHandler DocumentBeforeClose;
         public event ApplicationEvents4_DocumentBeforeSaveEventHandler DocumentBeforeSave;
         public event ApplicationEvents4_WindowSelectionChangeEventHandler WindowSelectionChange;
@@ -50,7 +48,6 @@ namespace Microsoft.Office.Interop.Word
             DocumentChange?.Invoke();
         }
 
-        internal void OnOpen(Document doc) => DocumentOpen?.Invoke(doc);
         internal void OnBeforeClose(Document doc, ref bool cancel) => DocumentBeforeClose?.Invoke(doc, ref cancel);
         internal void OnBeforeSave(Document doc, ref bool saveAsUI, ref bool cancel) => DocumentBeforeSave?.Invoke(doc, ref saveAsUI, ref cancel);
         internal void OnSelectionChange(Selection sel) => WindowSelectionChange?.Invoke(sel);
@@ -85,7 +82,6 @@ namespace Microsoft.Office.Interop.Word
             string path = Path.GetFullPath((string)FileName);
             var doc = new Document(_app, path, File.ReadAllBytes(path), ReadOnly is bool readOnly && readOnly);
             Items.Add(doc);
-            _app.OnOpen(doc);
             _app.OnChange(doc);
             return doc;
         }
@@ -93,9 +89,8 @@ namespace Microsoft.Office.Interop.Word
 
     public class Window
     {
-        internal Window(Document doc) { Document = doc; Selection = new Selection(doc); }
+        internal Window(Document doc) { Selection = new Selection(doc); }
 
-        public Document Document { get; }
         public Selection Selection { get; }
     }
 
@@ -130,7 +125,7 @@ namespace Microsoft.Office.Interop.Word
         public string FullName { get; private set; }
         public string Name => Path.GetFileName(FullName);
         public bool ReadOnly { get; }
-        public bool DisableFeatures { get; set; }
+        public bool DisableFeatures => false;
         public Window ActiveWindow { get; }
 
         /// <summary>The compatibilityMode setting; a .docx without it opens in Word 2007 mode.</summary>
@@ -218,8 +213,8 @@ namespace Microsoft.Office.Interop.Word
         }
 
         public Document Document { get; }
-        public int Start { get; set; }
-        public int End { get; set; }
+        public int Start { get; }
+        public int End { get; }
 
         /// <summary>The text with \r for each paragraph mark, \u0001 for each picture, [ and ] for content control tags.</summary>
         public string Text => Story.Text(Document, Start, End);
@@ -239,8 +234,8 @@ namespace Microsoft.Office.Interop.Word
 
         internal Selection(Document doc) { _doc = doc; }
 
-        public int Start { get; set; }
-        public int End { get; set; }
+        public int Start { get; internal set; }
+        public int End { get; internal set; }
         public Range Range => new Range(_doc, Start, End);
         public WdStoryType StoryType => WdStoryType.wdMainTextStory;
 
@@ -265,8 +260,6 @@ namespace Microsoft.Office.Interop.Word
         private readonly List<ContentControl> _items;
 
         internal ContentControls(List<ContentControl> items) { _items = items; }
-
-        public int Count => _items.Count;
 
         public IEnumerator GetEnumerator() => _items.GetEnumerator();
     }
@@ -310,12 +303,6 @@ namespace Microsoft.Office.Interop.Word
         /// <summary>Kept as w15:color (RRGGBB); WdColor values are BGR.</summary>
         public WdColor Color
         {
-            get
-            {
-                string hex = Props.GetFirstChild<DocumentFormat.OpenXml.Office2013.Word.Color>()?.Val;
-                int rgb = hex == null ? 0 : Convert.ToInt32(hex, 16);
-                return hex == null ? WdColor.wdColorAutomatic : (WdColor)((rgb >> 16) | (rgb & 0xFF00) | ((rgb & 0xFF) << 16));
-            }
             set
             {
                 int c = (int)value;
