@@ -459,7 +459,7 @@ namespace Zenveza.WordAddIn
             // lblControlTitle
             // 
             this.lblControlTitle.AutoSize = true;
-            this.lblControlTitle.Font = new Font("Microsoft Sans Serif", 12F, FontStyle.Regular, GraphicsUnit.Point, 0);
+            this.lblControlTitle.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, FontStyle.Regular, GraphicsUnit.Point, 0);
             this.lblControlTitle.ForeColor = SystemColors.ControlText;
             this.lblControlTitle.Location = new Point(51, 37);
             this.lblControlTitle.Name = "lblControlTitle";
@@ -470,7 +470,7 @@ namespace Zenveza.WordAddIn
             // btnSave
             // 
             this.btnSave.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
-            this.btnSave.BackColor = Color.White;
+            this.btnSave.BackColor = System.Drawing.Color.White;
             this.btnSave.Image = Properties.Resources.View;
             this.btnSave.ImageAlign = ContentAlignment.MiddleRight;
             this.btnSave.Location = new Point(16, 79);
