@@ -319,6 +319,9 @@ namespace Zenveza.WordAddIn
                 switch (ci.ControlType)
                 {
                     // These types may not contain nested placeholders.
+                    case lanraVikControlType.ValueOf:
+                    case lanraVikControlType.BarcodeOf:
+                    case lanraVikControlType.ImportTemplate:
                     case lanraVikControlType.Helper:
                     case lanraVikControlType.Hyperlink:
                     case lanraVikControlType.Signature:

@@ -93,14 +93,16 @@ namespace Zenveza.WordAddIn
 
                 MappedStreamResourceProvider resourceProvider = new MappedStreamResourceProvider(baseUri);
                 // Requests for the template's own path are served from the in-memory copy instead
-                // of the file on disk.
-                resourceProvider.MapStream(new Uri(doc.FullName), templateContent);
+                // of the file on disk. A document never saved (e.g. "Document1") is served as a
+                // .docx in the base folder.
+                Uri templateUri = new Uri(resourceProvider.BaseUri, Path.HasExtension(doc.FullName) ? doc.FullName : doc.FullName + ".docx");
+                resourceProvider.MapStream(templateUri, templateContent);
 
                 MemoryStream resultStream = new MemoryStream();
                 try
                 {
                     byte[] resultFormatted;
-                    using (DocBuilder builder = new DocBuilder(doc.FullName, resourceProvider))
+                    using (DocBuilder builder = new DocBuilder(templateUri.AbsoluteUri, resourceProvider))
                     {
                         bool isXmlData = dataXml != null;
                         using (Stream dataStream = new MemoryStream(Encoding.UTF8.GetBytes(isXmlData ? dataXml : dataJson)))

@@ -135,6 +135,20 @@ namespace Zenveza.WordAddIn.Tests
             Assert.StartsWith("Dear World", result.Content.Text);
         }
 
+        [Fact]
+        public void GenerateBuildsADocumentThatWasNeverSaved()
+        {
+            ZenvezaContext.ApplyLicense("FREE");
+            Document doc = _app.Documents.Add();
+            WordUtil.InsertZenvezaControl(doc, Globals.ThisAddIn.ActiveTemplateConfig, T.ValueOf);
+            Globals.ThisAddIn.ActiveTemplateConfig.ControlInfoSet.Single().Path = "/d/name";
+            Globals.ThisAddIn.SaveTemplateConfig(doc, Globals.ThisAddIn.ActiveTemplateConfig);
+
+            Assert.True(ZenvezaContext.TestTemplate(_app, doc, null, "{\"d\":{\"name\":\"World\"}}", false, DocumentFileFormat.DOCX, null));
+
+            Assert.StartsWith("World", _app.ActiveDocument.Content.Text);
+        }
+
         [Theory]
         [InlineData("name", true, true)]
         [InlineData("@id[2]", true, true)]
