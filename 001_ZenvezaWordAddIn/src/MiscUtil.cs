@@ -9,8 +9,6 @@ using System.Windows.Forms;
 using System.Xml.Linq;
 using System.Xml.XPath;
 
-[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Zenveza.WordAddIn.Tests")]
-
 namespace Zenveza.WordAddIn
 {
     /// <summary>
