@@ -72,7 +72,10 @@ namespace Zenveza.WordAddIn.PropertyPanels
         {
             MiscUtil.CleanControlError(errorProvider, txtFormatString);
 
-            e.Cancel = IsCustomFormat && MiscUtil.ValidateRequired(errorProvider, txtFormatString, "Format string is required");
+            if (IsCustomFormat)
+            {
+                MiscUtil.ValidateRequired(errorProvider, txtFormatString, "Format string is required");
+            }
 
             MiscUtil.RegisterValidatingResult(sender, e);
         }
