@@ -119,18 +119,18 @@ namespace Zenveza.WordAddIn
             var controlType = WdContentControlType.wdContentControlRichText;
             bool hasContent = false;
 
-            // ForEach, If, UseContext and ImageOf keep the selection as their content and stay
-            // unlocked. BarcodeOf and Signature become picture controls. All other types are
+            // ForEach, If and UseContext keep the selection as their content and stay unlocked.
+            // ImageOf, BarcodeOf and Signature become picture controls. All other types are
             // locked rich-text controls.
             switch (ccType)
             {
                 case lanraVikControlType.ForEach:
                 case lanraVikControlType.If:
                 case lanraVikControlType.UseContext:
-                case lanraVikControlType.ImageOf:
                     hasContent = true;
                     break;
 
+                case lanraVikControlType.ImageOf:
                 case lanraVikControlType.BarcodeOf:
                 case lanraVikControlType.Signature:
                     controlType = WdContentControlType.wdContentControlPicture;
@@ -239,8 +239,8 @@ namespace Zenveza.WordAddIn
 
                             ccPicture.Title = label;
                             ccPicture.ShowInsertPictureIcon = false;
-                            // BarcodeOf gets the barcode image. Signature gets the generic
-                            // placeholder image.
+                            // BarcodeOf gets the barcode image. ImageOf and Signature get the
+                            // generic placeholder image.
                             ccPicture.Image = ccType == lanraVikControlType.BarcodeOf ? Resources.barcode : Resources.ImageOfPlaceholder;
 
                             vstoCC = ccPicture;

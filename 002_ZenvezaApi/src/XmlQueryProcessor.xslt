@@ -125,8 +125,8 @@
     </xsl:apply-templates>
   </xsl:template>
 
-  <!-- the picture from a fixed address (uri), from an address the query gives (uriPath) or from the
-       base64 data the query gives (path) -->
+  <!-- the picture from a fixed address (a non-empty uri), else from an address the query gives (a
+       non-empty uriPath), else from the base64 data the query gives (path) -->
   <xsl:template match="w:customXml[@w:uri='urn:lanraVik.zenveza.com'][@w:element='ImageOf']">
     <xsl:param name="ctx"/>
     <xsl:param name="pos"/>
@@ -136,13 +136,13 @@
     <xsl:variable name="lw" select="concat($a[@w:name='lockW']/@w:val, substring('1', 1 + count($a[@w:name='lockW'])))"/>
     <xsl:variable name="lh" select="concat($a[@w:name='lockH']/@w:val, substring('1', 1 + count($a[@w:name='lockH'])))"/>
     <xsl:choose>
-      <xsl:when test="$a[@w:name='uri']">
+      <xsl:when test="$a[@w:name='uri']/@w:val != ''">
         <xsl:apply-templates select="ext:ReplaceDrawingBlipWithUri(., string($a[@w:name='uri']/@w:val), $lw, $lh)/node()">
           <xsl:with-param name="ctx" select="$ctx"/>
           <xsl:with-param name="pos" select="$pos"/>
         </xsl:apply-templates>
       </xsl:when>
-      <xsl:when test="$a[@w:name='uriPath']">
+      <xsl:when test="$a[@w:name='uriPath']/@w:val != ''">
         <xsl:apply-templates select="ext:ReplaceDrawingBlipWithUri(., string(ext:Evaluate($ctx, $pos, string($a[@w:name='uriPath']/@w:val), $sp, $label, 'ImageOf')), $lw, $lh)/node()">
           <xsl:with-param name="ctx" select="$ctx"/>
           <xsl:with-param name="pos" select="$pos"/>

@@ -5,9 +5,9 @@ using System.Xml.Xsl;
 namespace Zenveza.Api
 {
     /// <summary>
-    /// XPath function fd:current(). It takes no arguments and returns the context's CurrentNode
-    /// iterator. It works only under lanraVikXsltContext; any other context throws
-    /// NotSupportedException.
+    /// XPath function fd:current(). It takes no arguments and returns a fresh iterator over the
+    /// current node of the context's CurrentNode. It works only under lanraVikXsltContext; any
+    /// other context throws NotSupportedException.
     /// </summary>
     internal class lanraVikXslCurrentNodeFunction : IXsltContextFunction
     {
@@ -17,7 +17,7 @@ namespace Zenveza.Api
         {
             lanraVikXsltContext ctx = xsltContext as lanraVikXsltContext;
             if (ctx != null)
-                return ctx.CurrentNode;
+                return ctx.CurrentNode.Current.Select(".");
             else
                 throw new NotSupportedException("Xslt-context of type lanraVikXsltContext required");
         }

@@ -135,11 +135,12 @@ namespace Zenveza.Api.Tests
         [Fact]
         public void ForEach_RepeatsItsContentPerNode_SortedAndWithPosition()
         {
-            var tbl = "<w:tbl>" + Sdt(10, "<w:tr><w:tc>" + P(Sdt(11, R("#"))) + "</w:tc><w:tc>" + P(Sdt(12, R("n"))) + "</w:tc></w:tr>") + "</w:tbl>";
+            var tbl = "<w:tbl>" + Sdt(10, "<w:tr><w:tc>" + P(Sdt(11, R("#"))) + "</w:tc><w:tc>" + P(Sdt(12, R("n"))) + "</w:tc><w:tc>" + P(Sdt(15, R("c"))) + "</w:tc></w:tr>") + "</w:tbl>";
             var body = BuildMain(tbl + P(Sdt(13, Sdt(14, R("n")) + R(","))),
                 Ci(T.ForEach, 10, "Order/Items/Item", "sortSelect", "Qty", "sortDataType", "number", "sortOrder", "descending"),
-                Ci(T.ValueOf, 11, "fd:position()"), Ci(T.ValueOf, 12, "Name"), Ci(T.ForEach, 13, "item", "simplePath", "1"), Ci(T.ValueOf, 14, "Name")).Document.Body;
-            Assert.Equal(new[] { "1Cup", "2Ink", "3Pen" }, body.Descendants<W.TableRow>().Select(r => r.InnerText));
+                Ci(T.ValueOf, 11, "fd:position()"), Ci(T.ValueOf, 12, "Name"), Ci(T.ForEach, 13, "item", "simplePath", "1"), Ci(T.ValueOf, 14, "Name"),
+                Ci(T.ValueOf, 15, "count(../Item[number(Qty) > number(fd:current()/Qty)])")).Document.Body;
+            Assert.Equal(new[] { "1Cup0", "2Ink1", "3Pen2" }, body.Descendants<W.TableRow>().Select(r => r.InnerText));
             Assert.Equal("Pen,Cup,Ink,", body.Elements<W.Paragraph>().Single().InnerText);
         }
 
@@ -162,7 +163,7 @@ namespace Zenveza.Api.Tests
         {
             File.WriteAllBytes(Path.Combine(_dir, "img.png"), Png);
             Template("t.docx", P(Sdt(40, Pic)) + P(Sdt(41, Pic)) + P(Sdt(42, Pic)),
-                null, Ci(T.ImageOf, 40, "Order/Logo"), Ci(T.ImageOf, 41, null, "uri", "img.png", "lockW", "0"), Ci(T.ImageOf, 42, null, "uriPath", "Order/Img"));
+                null, Ci(T.ImageOf, 40, "Order/Logo", "uri", "", "uriPath", ""), Ci(T.ImageOf, 41, null, "uri", "img.png", "lockW", "0"), Ci(T.ImageOf, 42, null, "uriPath", "Order/Img"));
             var data = Xml.Replace("</Order>", "<Logo>" + Convert.ToBase64String(Png) + "</Logo><Img>img.png</Img></Order>");
             using (var doc = WordprocessingDocument.Open(Build(DocBuilder.ForTemplate("t.docx", Folder), data), false))
             {

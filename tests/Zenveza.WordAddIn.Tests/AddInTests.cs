@@ -87,12 +87,12 @@ namespace Zenveza.WordAddIn.Tests
                 foreach (lanraVikControlInfo info in config.ControlInfoSet)
                 {
                     W.SdtElement sdt = sdts[info.Id];
-                    bool keepsContent = new[] { T.ForEach, T.If, T.UseContext, T.ImageOf }.Contains(info.ControlType);
+                    bool keepsContent = new[] { T.ForEach, T.If, T.UseContext }.Contains(info.ControlType);
                     Assert.Equal(info.Label, sdt.SdtProperties.GetFirstChild<W.SdtAlias>().Val);
                     Assert.Equal(info.Id, sdt.SdtProperties.GetFirstChild<W.Tag>().Val);
                     Assert.Equal(keepsContent, sdt.InnerText.Contains("x" + info.ControlType));
                     Assert.Equal(info.ControlType == T.ValueOf || info.ControlType == T.ImportTemplate, sdt.SdtProperties.GetFirstChild<W.Lock>()?.Val?.Value == W.LockingValues.ContentLocked);
-                    Assert.Equal(info.ControlType == T.BarcodeOf, sdt.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Any());
+                    Assert.Equal(info.ControlType == T.BarcodeOf || info.ControlType == T.ImageOf, sdt.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().Any());
                 }
             }
         }
