@@ -187,6 +187,20 @@ namespace Microsoft.Office.Interop.Word
             var sel = doc.ActiveWindow.Selection;
             int s = sel.Start, e = sel.End;
             var layout = Layout(doc);
+            // A control that shows its placeholder text is emptied first, and the new control goes in its place.
+            var showing = layout.Sdts.LastOrDefault(x => x.Start <= s && e <= x.End && x.Element.SdtProperties.GetFirstChild<W.ShowingPlaceholder>() != null);
+            if (showing != null)
+            {
+                showing.Element.SdtProperties.RemoveAllChildren<W.ShowingPlaceholder>();
+                var content = showing.Element.ChildElements.First(c => c.LocalName == "sdtContent");
+                content.RemoveAllChildren();
+                if (showing.Element is W.SdtBlock)
+                {
+                    content.Append(new W.Paragraph());
+                }
+                s = e = showing.Start;
+                layout = Layout(doc);
+            }
             int id;
             do
             {

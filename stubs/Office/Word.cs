@@ -80,7 +80,13 @@ namespace Microsoft.Office.Interop.Word
             ref object DocumentDirection, ref object NoEncodingDialog, ref object XMLTransform)
         {
             string path = Path.GetFullPath((string)FileName);
-            var doc = new Document(_app, path, File.ReadAllBytes(path), ReadOnly is bool readOnly && readOnly);
+            byte[] content = File.ReadAllBytes(path);
+            // A password-protected package is a compound file; with no password given Word fails to open it.
+            if (content.Length >= 8 && BitConverter.ToUInt64(content, 0) == 0xE11AB1A1E011CFD0)
+            {
+                throw new COMException("The password is incorrect. Word cannot open the document. (" + path + ")");
+            }
+            var doc = new Document(_app, path, content, ReadOnly is bool readOnly && readOnly);
             Items.Add(doc);
             _app.OnChange(doc);
             return doc;
@@ -115,7 +121,11 @@ namespace Microsoft.Office.Interop.Word
             else
             {
                 Package = WordprocessingDocument.Create(_stream, WordprocessingDocumentType.Document);
-                Package.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph()));
+                var main = Package.AddMainDocumentPart();
+                main.Document = new W.Document(new W.Body(new W.Paragraph()));
+                // Every document Word creates has its styles, Normal the default paragraph style.
+                main.AddNewPart<StyleDefinitionsPart>().Styles = new W.Styles(new W.Style(new W.StyleName { Val = "Normal" })
+                    { Type = W.StyleValues.Paragraph, StyleId = "Normal", Default = true });
             }
         }
 

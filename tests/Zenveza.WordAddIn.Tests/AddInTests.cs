@@ -139,14 +139,28 @@ namespace Zenveza.WordAddIn.Tests
         public void GenerateBuildsADocumentThatWasNeverSaved()
         {
             ZenvezaContext.ApplyLicense("FREE");
+            string sub = Path.Combine(_dir, "sub.docx");
+            using (var pkg = WordprocessingDocument.Create(sub, DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+            {
+                pkg.AddMainDocumentPart().Document = new W.Document(new W.Body(new W.Paragraph(new W.Run(new W.Text("!")))));
+                pkg.MainDocumentPart.AddNewPart<StyleDefinitionsPart>().Styles = new W.Styles();
+            }
             Document doc = _app.Documents.Add();
-            WordUtil.InsertZenvezaControl(doc, Globals.ThisAddIn.ActiveTemplateConfig, T.ValueOf);
-            Globals.ThisAddIn.ActiveTemplateConfig.ControlInfoSet.Single().Path = "/d/name";
-            Globals.ThisAddIn.SaveTemplateConfig(doc, Globals.ThisAddIn.ActiveTemplateConfig);
+            TemplateConfig config = Globals.ThisAddIn.ActiveTemplateConfig;
+            WordUtil.InsertZenvezaControl(doc, config, T.ForEach);
+            // into the empty ForEach, which shows its placeholder text
+            doc.ActiveWindow.Selection.SetRange(1, 1);
+            WordUtil.InsertZenvezaControl(doc, config, T.ValueOf);
+            doc.ActiveWindow.Selection.SetRange(doc.Content.End - 1, doc.Content.End - 1);
+            WordUtil.InsertZenvezaControl(doc, config, T.ImportTemplate);
+            config.ControlInfoSet[0].Path = "/d/name";
+            config.ControlInfoSet[1].Path = ".";
+            ((ImportTemplateControlInfo)config.ControlInfoSet[2]).Template = sub;
+            Globals.ThisAddIn.SaveTemplateConfig(doc, config);
 
-            Assert.True(ZenvezaContext.TestTemplate(_app, doc, null, "{\"d\":{\"name\":\"World\"}}", false, DocumentFileFormat.DOCX, null));
+            Assert.True(ZenvezaContext.TestTemplate(_app, doc, null, "{\"d\":{\"name\":[\"A\",\"B\"]}}", false, DocumentFileFormat.DOCX, null));
 
-            Assert.StartsWith("World", _app.ActiveDocument.Content.Text);
+            Assert.Equal("AB\r!\r", _app.ActiveDocument.Content.Text);
         }
 
         [Theory]
