@@ -81,7 +81,7 @@ namespace Microsoft.Office.Interop.Word
         {
             string path = Path.GetFullPath((string)FileName);
             byte[] content = File.ReadAllBytes(path);
-            // A password-protected package is a compound file; with no password given Word fails to open it.
+            // A password-protected package is a compound file, which Word opens only with its password; no caller gives one.
             if (content.Length >= 8 && BitConverter.ToUInt64(content, 0) == 0xE11AB1A1E011CFD0)
             {
                 throw new COMException("The password is incorrect. Word cannot open the document. (" + path + ")");
