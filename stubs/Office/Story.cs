@@ -192,12 +192,7 @@ namespace Microsoft.Office.Interop.Word
             if (showing != null)
             {
                 showing.Element.SdtProperties.RemoveAllChildren<W.ShowingPlaceholder>();
-                var content = showing.Element.ChildElements.First(c => c.LocalName == "sdtContent");
-                content.RemoveAllChildren();
-                if (showing.Element is W.SdtBlock)
-                {
-                    content.Append(new W.Paragraph());
-                }
+                SetContent(new ContentControl(doc, showing.Element), new W.Run());
                 s = e = showing.Start;
                 layout = Layout(doc);
             }
