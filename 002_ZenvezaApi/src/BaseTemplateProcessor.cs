@@ -70,7 +70,7 @@ namespace Zenveza.Api
             if (this.ResourceUriResolve != null)
                 return this.ResourceUriResolve(this, new ResolveResourceUriEventArgs(resourceUri));
             else
-                return null;
+                return new Uri(resourceUri, UriKind.RelativeOrAbsolute);
         }
 
 

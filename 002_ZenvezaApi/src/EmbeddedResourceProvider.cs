@@ -30,7 +30,7 @@ namespace Zenveza.Api
         /// </summary>
         /// <param name="asmResources">assembly on which resources are taken</param>
         /// <param name="allowExternalResources">bool that determines if it is allowed to reference external resources</param>
-        public EmbeddedResourceProvider(Assembly asmResources, bool allowExternalResources) : base(new Uri("emb://" + asmResources.GetName().Name + "/", UriKind.Absolute), allowExternalResources)
+        public EmbeddedResourceProvider(Assembly asmResources, bool allowExternalResources) : base(new Uri("emb://" + (asmResources ?? throw new ArgumentNullException(nameof(asmResources))).GetName().Name + "/", UriKind.Absolute), allowExternalResources)
         {
             if (asmResources == null)
                 throw new ArgumentNullException(nameof(asmResources));

@@ -148,9 +148,9 @@ namespace Zenveza.Api
             var mapRelationIds = new Dictionary<string, string>();
             foreach (var drw in partFrom.RootElement.Descendants<Drawing>())
             {
-                if (drw.Inline != null && drw.Inline.Graphic != null)
+                if ((drw.Inline != null && drw.Inline.Graphic != null) || drw.Anchor != null)
                 {
-                    var blip = drw.Inline.Graphic.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().FirstOrDefault();
+                    var blip = drw.Descendants<DocumentFormat.OpenXml.Drawing.Blip>().FirstOrDefault();
                     if (blip != null && !String.IsNullOrEmpty(blip.Embed))
                     {
                         result = true;
@@ -198,7 +198,7 @@ namespace Zenveza.Api
 
             foreach (Hyperlink link in partFrom.RootElement.Descendants<Hyperlink>())
             {
-                if (link.Id.HasValue)
+                if (link.Id != null && link.Id.HasValue)
                 {
                     var hyperlinkPartSrc = partFrom.HyperlinkRelationships.Where((HyperlinkRelationship l) => l.Id == link.Id.Value).FirstOrDefault();
 
@@ -288,18 +288,20 @@ namespace Zenveza.Api
         }
 
         /// <summary>
-        /// Makes Bookmark ids unique
+        /// Makes Bookmark ids unique. A start is paired with the next end in the part that still
+        /// carries its id, so nested, overlapping or multi-paragraph bookmarks keep their own ends.
         /// </summary>
         public static void MakeUnique_Bookmarks(OpenXmlPart part)
         {
             var newIdVal = 0;
+            var renumberedEnds = new HashSet<BookmarkEnd>();
             foreach (BookmarkStart bookmarkStart in part.RootElement.Descendants<BookmarkStart>())
             {
                 BookmarkEnd bookmarkEnd = null;
-                foreach (var node in bookmarkStart.ElementsAfter())
+                foreach (var node in new OpenXmlElement[] { bookmarkStart }.Concat(bookmarkStart.Ancestors()).SelectMany(e => e.ElementsAfter()))
                 {
-                    bookmarkEnd = node as BookmarkEnd;
-                    bookmarkEnd = bookmarkEnd ?? node.Descendants<BookmarkEnd>().FirstOrDefault();
+                    bookmarkEnd = new[] { node }.Concat(node.Descendants()).OfType<BookmarkEnd>()
+                        .FirstOrDefault(end => end.Id?.Value == bookmarkStart.Id?.Value && !renumberedEnds.Contains(end));
                     if (bookmarkEnd != null)
                     {
                         break;
@@ -311,6 +313,7 @@ namespace Zenveza.Api
                     var idStr = newIdVal.ToString(CultureInfo.InvariantCulture);
                     bookmarkStart.Id = idStr;
                     bookmarkEnd.Id = idStr;
+                    renumberedEnds.Add(bookmarkEnd);
                     newIdVal++;
                 }
             }
@@ -495,8 +498,8 @@ namespace Zenveza.Api
 
                     ResourceStream subTemplate = await resourceProvider.GetResourceAsync(resourceUri, null, false).ConfigureAwait(false);
                     using (var templateMs = await subTemplate.CreateStreamAsync().ConfigureAwait(false))
+                    using (var wordTemplate = WordprocessingDocument.Open(templateMs, true, new OpenSettings { AutoSave = false }))
                     {
-                        var wordTemplate = WordprocessingDocument.Open(templateMs, true, new OpenSettings { AutoSave = false });
                         ImportDrawingParts(wordTemplate.MainDocumentPart, doc, part);
                         ImportHyperlinkParts(wordTemplate.MainDocumentPart, doc, part);
 

@@ -59,7 +59,7 @@ namespace Zenveza.Api
         {
             if (_resolveResourceUri != null)
                 return _resolveResourceUri(resourceUri);
-            return null;
+            return new Uri(resourceUri, UriKind.RelativeOrAbsolute);
         }
 
         string MakeXPathExpressionFromSimpleExpression(string simplePathExpression)
@@ -298,7 +298,7 @@ namespace Zenveza.Api
 
         /// <summary>
         /// The uri goes through the optional resolver first. Without one, the provider receives
-        /// null. The async calls are waited on synchronously, and ConfigureAwait(false) keeps their
+        /// the uri as given. The async calls are waited on synchronously, and ConfigureAwait(false) keeps their
         /// continuations off the caller's synchronization context while this thread blocks.
         /// </summary>
         public XPathNavigator ReplaceDrawingBlipWithUri(XPathNodeIterator context, string uri, string lockW, string lockH)
@@ -416,8 +416,8 @@ namespace Zenveza.Api
             if (f == BarcodeFormat.ITF && (barcodeContent.Length % 2) > 0)
             {
                 // One character makes an odd length even: "12345" becomes "012345" when
-                // padLeftChar is empty.
-                barcodeContent = (padLeftChar.Length > 0 ? padLeftChar[0] : '0').ToString() + barcodeContent; // prepend with the pad character
+                // padLeftChar is empty or null.
+                barcodeContent = (!String.IsNullOrEmpty(padLeftChar) ? padLeftChar[0] : '0').ToString() + barcodeContent; // prepend with the pad character
             }
 
             // This runs after custom padding, so "123" becomes "000000000123".
@@ -516,15 +516,16 @@ namespace Zenveza.Api
 
                 // r1 and r2 are the placeholder-to-image ratios. Example: a 2000000x1000000 EMU
                 // box holding a 1000000x1000000 image gives r1=2 and r2=1. Unlocking width gives a
-                // 1000000 wide box. Unlocking height gives a 2000000 high box. Either way the
-                // image keeps its aspect ratio.
+                // 1000000 wide box. Unlocking height gives a 2000000 high box. Unlocking both
+                // keeps the box height and gives a 1000000 wide box. Each way the image keeps its
+                // aspect ratio.
                 var r1 = oiWidth / emuW;
                 var r2 = oiHeight / emuH;
 
                 if (!lockW)
                     oiWidth = r2 * emuW;
                 if (!lockH)
-                    oiHeight = r1 * emuH;
+                    oiHeight = oiWidth / emuW * emuH;
 
                 // a:ext (picture size) and wp:extent (layout box) get the same values. wp:extent
                 // may be absent.

@@ -37,6 +37,7 @@ namespace Zenveza.Api
             // The selector is compiled once and cloned for each evaluation, so every evaluation
             // uses its own copy.
             XPathExpression exp = funcSource.Current.Compile(selector);
+            exp.SetContext(ctx);
 
             XPathNodeIterator it = ext.Select(funcSource, ctx.CurrentPosition, op, null, "fd:setop(,)", "inline-function");
             // A null result from Select yields null, not an empty node-set.

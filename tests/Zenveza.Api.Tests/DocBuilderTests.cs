@@ -154,25 +154,27 @@ namespace Zenveza.Api.Tests
         [Fact]
         public void UseContext_EvaluatesItsContentOnTheFirstSelectedNode()
         {
-            var body = BuildMain(Sdt(30, P(Sdt(31, R("x")))), Ci(T.UseContext, 30, "Order/Items/Item[Qty > 5]"), Ci(T.ValueOf, 31, "concat(Name, Qty, fd:position())")).Document.Body;
-            Assert.Equal("Cup101", body.InnerText);
+            var body = BuildMain(Sdt(30, P(Sdt(31, R("x")) + Sdt(32, R("y")))), Ci(T.UseContext, 30, "Order/Items/Item[Qty > 5]"), Ci(T.ValueOf, 31, "concat(Name, Qty, fd:position())"),
+                Ci(T.ValueOf, 32, "sum(fd:setop('../Item', 'Qty * fd:position()'))")).Document.Body;
+            Assert.Equal("Cup10119", body.InnerText);
         }
 
         [Fact]
         public void ImageOf_TakesThePictureFromBase64DataAFixedAddressOrAnAddressInTheData()
         {
             File.WriteAllBytes(Path.Combine(_dir, "img.png"), Png);
-            Template("t.docx", P(Sdt(40, Pic)) + P(Sdt(41, Pic)) + P(Sdt(42, Pic)),
-                null, Ci(T.ImageOf, 40, "Order/Logo", "uri", "", "uriPath", ""), Ci(T.ImageOf, 41, null, "uri", "img.png", "lockW", "0"), Ci(T.ImageOf, 42, null, "uriPath", "Order/Img"));
+            Template("t.docx", P(Sdt(40, Pic)) + P(Sdt(41, Pic)) + P(Sdt(42, Pic)) + P(Sdt(43, Pic)), null, Ci(T.ImageOf, 40, "Order/Logo", "uri", "", "uriPath", ""),
+                Ci(T.ImageOf, 41, null, "uri", "img.png", "lockW", "0"), Ci(T.ImageOf, 42, null, "uriPath", "Order/Img"), Ci(T.ImageOf, 43, null, "uri", "img.png", "lockW", "0", "lockH", "0"));
             var data = Xml.Replace("</Order>", "<Logo>" + Convert.ToBase64String(Png) + "</Logo><Img>img.png</Img></Order>");
             using (var doc = WordprocessingDocument.Open(Build(DocBuilder.ForTemplate("t.docx", Folder), data), false))
             {
                 var main = doc.MainDocumentPart;
                 var blips = main.Document.Descendants<A.Blip>().Select(b => b.Embed.Value).ToList();
-                Assert.Equal(3, blips.Distinct().Count());
+                Assert.Equal(4, blips.Distinct().Count());
                 Assert.All(blips, id => Assert.Equal(Png, ReadAll(main.GetPartById(id))));
-                // an unlocked width follows the picture's aspect ratio (4 x 2 px)
-                Assert.Equal(new long[] { 952500, 1905000, 952500 }, main.Document.Descendants<A.Wordprocessing.Extent>().Select(e => e.Cx.Value));
+                // an unlocked width follows the picture's aspect ratio (4 x 2 px), so does an unlocked height
+                Assert.Equal(new long[] { 952500, 1905000, 952500, 1905000 }, main.Document.Descendants<A.Wordprocessing.Extent>().Select(e => e.Cx.Value));
+                Assert.All(main.Document.Descendants<A.Wordprocessing.Extent>(), e => Assert.Equal(952500, e.Cy.Value));
             }
         }
 
@@ -186,15 +188,20 @@ namespace Zenveza.Api.Tests
         }
 
         [Fact]
-        public void ImportTemplate_MergesTheNamedTemplateWithItsStylesPicturesAndPlaceholders()
+        public void ImportTemplate_MergesTheNamedTemplateWithItsStylesPicturesLinksBookmarksAndPlaceholders()
         {
-            Template("sub.docx", P("<w:pPr><w:pStyle w:val=\"B\"/></w:pPr>" + Sdt(1, R("v"))) + P(Pic), null, Ci(T.ValueOf, 1, "Order/No"));
+            var bookmarks = "<w:bookmarkStart w:id=\"5\" w:name=\"o\"/><w:bookmarkStart w:id=\"6\" w:name=\"i\"/><w:hyperlink w:anchor=\"o\">" + R("l") + "</w:hyperlink><w:bookmarkEnd w:id=\"6\"/><w:bookmarkEnd w:id=\"5\"/>";
+            Template("sub.docx", P("<w:pPr><w:pStyle w:val=\"B\"/></w:pPr>" + Sdt(1, R("v"))) + P(Pic) + P(bookmarks) + P(Pic.Replace("wp:inline", "wp:anchor")), null, Ci(T.ValueOf, 1, "Order/No"));
             var main = BuildMain(P(R("before")) + Sdt(60, P(R("[import]"))) + P(R("after")), Ci(T.ImportTemplate, 60, null, "template", "sub.docx"));
             var paras = main.Document.Body.Elements<W.Paragraph>().ToList();
-            Assert.Equal(new[] { "before", "42", "", "after" }, paras.Select(p => p.InnerText));
+            Assert.Equal(new[] { "before", "42", "", "l", "", "after" }, paras.Select(p => p.InnerText));
             Assert.Equal("BImportTemplate_60", paras[1].ParagraphProperties.ParagraphStyleId.Val.Value);
             Assert.Contains(main.StyleDefinitionsPart.Styles.Elements<W.Style>(), st => st.StyleId == "BImportTemplate_60");
-            Assert.Equal(Png, ReadAll(main.GetPartById(paras[2].Descendants<A.Blip>().Single().Embed)));
+            // the inline and the anchored picture share the one imported image part
+            Assert.Equal(Png, ReadAll(main.GetPartById(Assert.Single(main.Document.Descendants<A.Blip>().Select(b => b.Embed.Value).Distinct()))));
+            // nested bookmarks keep their own ends
+            Assert.Equal(new[] { "0", "1" }, paras[3].Elements<W.BookmarkStart>().Select(b => b.Id.Value));
+            Assert.Equal(new[] { "1", "0" }, paras[3].Elements<W.BookmarkEnd>().Select(b => b.Id.Value));
         }
 
         [Fact]
