@@ -166,12 +166,11 @@ namespace Zenveza.WordAddIn
         }
 
         /// <summary>
-        /// Failed checks stay flagged by their error providers but never hold the focus, so the
-        /// user can move on and close the editor.
+        /// A failed check stays flagged by its error provider, and the Cancel it set holds the
+        /// focus until it is put right; Escape still closes the editor.
         /// </summary>
         public static void RegisterValidatingResult(object sender, CancelEventArgs e)
         {
-            e.Cancel = false;
         }
     }
 }

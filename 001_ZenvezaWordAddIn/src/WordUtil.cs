@@ -248,14 +248,15 @@ namespace Zenveza.WordAddIn
 
                         default:
                             // Only rich-text and picture controls are supported. This exception is
-                            // caught below and turned into a null result.
+                            // caught below, shown and turned into a null result.
                             throw new ArgumentOutOfRangeException("controlType", "Unsupported content control type: " + controlType);
                     }
                 }
             }
             catch (Exception ex)
             {
-                // Every failure, including an unsupported type, returns null without a message.
+                // Every failure, including an unsupported type, is shown and returns null.
+                MiscUtil.ShowError(ex);
                 return null;
             }
 
@@ -584,10 +585,10 @@ namespace Zenveza.WordAddIn
                 Documents wordDocs = wordApp.Documents;
                 object reference = filePath;
                 object saveChangesMissing = Missing.Value;
-                // Positional arguments for Documents.Open: ReadOnly is true, AddToRecentFiles is
-                // false, and Revert is true, so an already-open copy of this path is reloaded from
-                // disk.
-                object isReadOnly = true;
+                // Positional arguments for Documents.Open: ReadOnly is asReadonly, AddToRecentFiles
+                // is false, and Revert is true, so an already-open copy of this path is reloaded
+                // from disk.
+                object isReadOnly = asReadonly;
                 object fileMissing = false;
                 object passwordDocumentMissing = Missing.Value;
                 object passwordTemplateMissing = Missing.Value;

@@ -68,12 +68,12 @@ namespace Zenveza.WordAddIn
         {
             try
             {
-                // Any failure while saving is ignored without a message.
+                // A failure while saving is shown, so the user knows the document is not saved.
                 Globals.ThisAddIn.ActiveDocument.Save();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-                return;
+                MiscUtil.ShowError(ex);
             }
         }
 
@@ -156,11 +156,11 @@ namespace Zenveza.WordAddIn
                 var xOpenXML = XElement.Parse(Globals.ThisAddIn.ActiveDocument.WordOpenXML);
 
                 //Extract the flat package and open it as a WordprocessingDocument
+                // The package is opened read-only and lives only inside this using block, so
+                // the editor dialog must stay modal within it.
                 using (Stream stream = FlatOPCManager.ConvertFlatOpcToPackage(xOpenXML))
+                using (var docModel = WordprocessingDocument.Open(stream, false))
                 {
-                    // The package is opened read-only and lives only inside this using block, so
-                    // the editor dialog must stay modal within it.
-                    var docModel = WordprocessingDocument.Open(stream, false);
                     frm.OpenXmlPart = docModel.MainDocumentPart;
 
                     frm.ControlInfoSet = Globals.ThisAddIn.ActiveTemplateConfig.ControlInfoSet;
@@ -179,8 +179,8 @@ namespace Zenveza.WordAddIn
                         foreach (Microsoft.Office.Interop.Word.ContentControl cc in Globals.ThisAddIn.ActiveDocument.ContentControls)
                         {
                             // Ids in ControlInfoSet must be unique: SingleOrDefault throws on a
-                            // duplicate, and the empty catch below then ends the update for the
-                            // remaining controls.
+                            // duplicate, and the catch below then reports it and ends the update
+                            // for the remaining controls.
                             var info = Globals.ThisAddIn.ActiveTemplateConfig.ControlInfoSet.SingleOrDefault(c => c.Id == cc.ID);
                             if (info != null)
                             {
@@ -188,8 +188,9 @@ namespace Zenveza.WordAddIn
                             }
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        MiscUtil.ShowError(ex);
                     }
                 }
             }

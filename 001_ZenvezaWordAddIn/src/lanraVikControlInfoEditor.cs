@@ -136,6 +136,10 @@ namespace Zenveza.WordAddIn
 
         private void InitUI()
         {
+            // A placeholder selected in the former part or set is dropped with its panel.
+            this.SelectedControlInfo = null;
+            ShowNodeDetails();
+
             // The tree is repainted once, at EndUpdate, so EndUpdate must run even when nothing is
             // added.
             this.treeCCInfo.BeginUpdate();
@@ -207,22 +211,20 @@ namespace Zenveza.WordAddIn
                 foreach (CCStruct ccStruct in ccList.Where(cc => cc.ParentElement == null))
                 {
                     CCHierarchieNode node = new CCHierarchieNode(ccStruct.CCInfo);
-                    PopulateChildren(node, ccList);
+                    PopulateChildren(node, ccStruct.Element, ccList);
 
                     this.ChildNodes.Add(node);
                 }
             }
 
-            private void PopulateChildren(CCHierarchieNode parentCC, List<CCStruct> ccList)
+            private void PopulateChildren(CCHierarchieNode parentCC, SdtElement parentElement, List<CCStruct> ccList)
             {
-                string parentId = parentCC.CCInfo.Id;
-
-                // Children are matched by the parent's Id, not by element. If two content controls
-                // carry the same id, each one gets the children of both.
-                foreach (CCStruct ccChild in ccList.Where(ccItem => ccItem.ParentCCInfo != null && ccItem.ParentCCInfo.Id == parentId))
+                // Children are matched by the parent's element, not by its Id, so two content
+                // controls that carry the same id each keep their own children.
+                foreach (CCStruct ccChild in ccList.Where(ccItem => ccItem.ParentElement == parentElement))
                 {
                     CCHierarchieNode node = new CCHierarchieNode(ccChild.CCInfo);
-                    PopulateChildren(node, ccList);
+                    PopulateChildren(node, ccChild.Element, ccList);
                     parentCC.ChildNodes.Add(node);
                 }
             }
@@ -273,6 +275,8 @@ namespace Zenveza.WordAddIn
         {
             lanraVikControlInfo controlInfo = this.SelectedControlInfo;
             // The previous panel and its error marks are dropped on every selection.
+            foreach (BasePropertyPanel panel in this.pnlProperties.Controls.OfType<BasePropertyPanel>().ToList())
+                panel.Dispose();
             this.pnlProperties.Controls.Clear();
             this.errorProvider.Clear();
 

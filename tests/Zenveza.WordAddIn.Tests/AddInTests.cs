@@ -163,6 +163,43 @@ namespace Zenveza.WordAddIn.Tests
             Assert.Equal("AB\r!\r", _app.ActiveDocument.Content.Text);
         }
 
+        [Fact]
+        public void DirectEditTreeGivesEachCopyOfAPlaceholderItsOwnChildren()
+        {
+            var set = new lanraVikControlInfoSet();
+            set.AddRange(new[] { 1, 2, 3 }.Select(id => lanraVikControlInfoFactory.Create(T.ForEach, id.ToString())));
+            set.ForEach(ci => ci.Label = "L" + ci.Id);
+            W.SdtBlock Sdt(int id, params W.SdtBlock[] content) => new W.SdtBlock(new W.SdtProperties(new W.SdtId { Val = id }), new W.SdtContentBlock(content));
+            using (var pkg = WordprocessingDocument.Create(new MemoryStream(), DocumentFormat.OpenXml.WordprocessingDocumentType.Document))
+            {
+                // a placeholder copied with its id, each copy holding another child
+                pkg.AddMainDocumentPart().Document = new W.Document(new W.Body(Sdt(1, Sdt(2)), Sdt(1, Sdt(3))));
+                var editor = new lanraVikControlInfoEditor { ControlInfoSet = set, OpenXmlPart = pkg.MainDocumentPart };
+                var root = ((System.Windows.Forms.TreeView)editor.Controls.Find("treeCCInfo", true).Single()).Nodes[0];
+                Assert.Equal(new[] { "2", "3" }, root.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(n => string.Concat(n.Nodes.Cast<System.Windows.Forms.TreeNode>().Select(c => c.Tag))));
+            }
+        }
+
+        [Fact]
+        public void ForEachPanelShowsTheSortCaseOrderInsideItsGroup()
+        {
+            var panel = new PropertyPanels.ForEachPanel();
+            System.Windows.Forms.Control group = panel.Controls.Find("grpSorting", true).Single(), caseOrder = panel.Controls.Find("ddlSortCaseOrder", true).Single();
+            Assert.True(caseOrder.Bottom <= group.ClientSize.Height && group.Bottom <= panel.Height);
+        }
+
+        [Theory]
+        [InlineData("", true)]
+        [InlineData("/a/b[", true)]
+        [InlineData("/a/b", false)]
+        public void PathPanelHoldsTheFocusOnAMissingOrInvalidQuery(string query, bool cancel)
+        {
+            var args = new System.ComponentModel.CancelEventArgs();
+            typeof(System.Windows.Forms.Control).GetMethod("OnValidating", BindingFlags.Instance | BindingFlags.NonPublic)
+                .Invoke(new PropertyPanels._PathPanel { Required = true, Path = query }, new object[] { args });
+            Assert.Equal(cancel, args.Cancel);
+        }
+
         [Theory]
         [InlineData("name", true, true)]
         [InlineData("@id[2]", true, true)]

@@ -1,5 +1,7 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using Forms = System.Windows.Forms;
 using System.Linq;
 using System.Reflection;
 using DocumentFormat.OpenXml.Packaging;
@@ -30,7 +32,12 @@ namespace Zenveza.WordAddIn.Tests
             Assert.True(ribbon.groupControlsXml.Visible && ribbon.btnInsertValueOf.Enabled);
             doc.ActiveWindow.Selection.SetRange(5, 5);
             ribbon.btnInsertValueOf.OnClick();
-            ribbon.btnSave.OnClick();
+            // a save that fails is reported
+            File.Delete(path);
+            Directory.CreateDirectory(path);
+            Assert.Equal(new[] { "Zenveza Word Add-In" }, MessagesShownBy(ribbon.btnSave.OnClick));
+            Directory.Delete(path);
+            Assert.Empty(MessagesShownBy(ribbon.btnSave.OnClick));
             using (var saved = WordprocessingDocument.Open(path, false))
             using (var config = new StreamReader(saved.MainDocumentPart.CustomXmlParts.Single().GetStream()))
             {
@@ -39,6 +46,19 @@ namespace Zenveza.WordAddIn.Tests
             }
             ribbon.btnClose.OnClick();
             Assert.Equal(0, Host.App.Documents.Count);
+        }
+
+        /// <summary>Runs the action, closing each message box it shows; returns their captions.</summary>
+        static List<string> MessagesShownBy(Action action)
+        {
+            var captions = new List<string>();
+            using (var timer = new Forms.Timer { Interval = 100 })
+            {
+                timer.Tick += (s, e) => Forms.Application.OpenForms.Cast<Forms.Form>().Where(f => f.Modal).ToList().ForEach(f => { captions.Add(f.Text); f.Close(); });
+                timer.Start();
+                action();
+            }
+            return captions;
         }
     }
 }

@@ -172,7 +172,7 @@ namespace Zenveza.WordAddIn.PropertyPanels
             this.grpSorting.Controls.Add(this.lblSortOrder);
             this.grpSorting.Location = new System.Drawing.Point(0, 115);
             this.grpSorting.Name = "grpSorting";
-            this.grpSorting.Size = new System.Drawing.Size(351, 248);
+            this.grpSorting.Size = new System.Drawing.Size(351, 311);
             this.grpSorting.TabIndex = 102;
             this.grpSorting.TabStop = false;
             this.grpSorting.Text = "Sorting (leave empty for no sorting)";
@@ -286,7 +286,7 @@ namespace Zenveza.WordAddIn.PropertyPanels
             this.Controls.Add(this.pathPanel);
             this.Controls.Add(this.grpSorting);
             this.Name = "ForEachPanel";
-            this.Size = new System.Drawing.Size(351, 371);
+            this.Size = new System.Drawing.Size(351, 426);
             this.Validating += new System.ComponentModel.CancelEventHandler(this.ForEachPanel_Validating);
             this.grpSorting.ResumeLayout(false);
             this.grpSorting.PerformLayout();

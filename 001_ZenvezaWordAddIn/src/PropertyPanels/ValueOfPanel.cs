@@ -74,7 +74,7 @@ namespace Zenveza.WordAddIn.PropertyPanels
 
             if (IsCustomFormat)
             {
-                MiscUtil.ValidateRequired(errorProvider, txtFormatString, "Format string is required");
+                e.Cancel = MiscUtil.ValidateRequired(errorProvider, txtFormatString, "Format string is required");
             }
 
             MiscUtil.RegisterValidatingResult(sender, e);

@@ -108,6 +108,7 @@ namespace Zenveza.WordAddIn.PropertyPanels
                 }
             }
 
+            e.Cancel = hasError;
             MiscUtil.RegisterValidatingResult(sender, e);
         }
 
