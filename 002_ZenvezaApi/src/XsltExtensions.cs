@@ -298,8 +298,9 @@ namespace Zenveza.Api
 
         /// <summary>
         /// The uri goes through the optional resolver first. Without one, the provider receives
-        /// the uri as given. The async calls are waited on synchronously, and ConfigureAwait(false) keeps their
-        /// continuations off the caller's synchronization context while this thread blocks.
+        /// the uri as given. The async calls are waited on synchronously, and ConfigureAwait(false)
+        /// keeps their continuations off the caller's synchronization context while this thread
+        /// blocks.
         /// </summary>
         public XPathNavigator ReplaceDrawingBlipWithUri(XPathNodeIterator context, string uri, string lockW, string lockH)
         {
