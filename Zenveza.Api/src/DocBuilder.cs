@@ -218,8 +218,8 @@ namespace Zenveza.Api
                         sJson = await sr.ReadToEndAsync().ConfigureAwait(false);
                     }
                     //convert from json to xml
-                    var docDataAsJson = JsonConvert.DeserializeXmlNode(sJson, "root", false);
-                    XmlNode dataNodeForXpath = docDataAsJson.DocumentElement;
+                    var docDataAsXml = JsonConvert.DeserializeXmlNode(sJson, "root", false);
+                    XmlNode dataNodeForXpath = docDataAsXml.DocumentElement;
                     //if root has only one childnode: take that instead.
                     if (dataNodeForXpath.FirstChild == dataNodeForXpath.LastChild)
                         dataNodeForXpath = dataNodeForXpath.FirstChild;
@@ -243,9 +243,9 @@ namespace Zenveza.Api
             XPathNavigator data_navigator = null; //the xpath-navigator containing the datasource
             try
             {
-                var xnt = new NameTable();
-                new lanraVikXsltContext(xnt, null);
-                XmlReaderSettings settings = new XmlReaderSettings() { NameTable = xnt };
+                var nameTable = new NameTable();
+                new lanraVikXsltContext(nameTable, null);
+                XmlReaderSettings settings = new XmlReaderSettings() { NameTable = nameTable };
 
                 var data_document = new XPathDocument(XmlReader.Create(dataXmlStream, settings));
                 data_navigator = data_document.CreateNavigator();

@@ -12,7 +12,7 @@ namespace Zenveza.Api
     public class EmbeddedResourceProvider : ResourceProvider
     {
         private readonly Assembly _asmResources;
-        private readonly string _asmPath;
+        private readonly string _asmName;
 
         /// <summary>
         /// Ctor -- assumes that resources are loaded from the entry-assembly
@@ -36,7 +36,7 @@ namespace Zenveza.Api
                 throw new ArgumentNullException(nameof(asmResources));
 
             _asmResources = asmResources;
-            _asmPath = _asmResources.GetName().Name;
+            _asmName = _asmResources.GetName().Name;
         }
 
         /// <summary>
@@ -49,7 +49,7 @@ namespace Zenveza.Api
             if (this.BaseUri.IsBaseOf(absoluteResourceUri))
             {
                 var relUri = this.BaseUri.MakeRelativeUri(absoluteResourceUri);
-                var resStream = _asmResources.GetManifestResourceStream(_asmPath + "." + relUri.OriginalString.Replace('/', '.'));
+                var resStream = _asmResources.GetManifestResourceStream(_asmName + "." + relUri.OriginalString.Replace('/', '.'));
                 if (resStream != null)
                     return resStream;
             }

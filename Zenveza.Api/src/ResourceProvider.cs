@@ -267,19 +267,19 @@ namespace Zenveza.Api
                         isTemplate = WordOOXMLHelper.IsTemplate(memoryStream);
 
                     TemplateConfig tconfig = null;
-                    bool flattening;
+                    bool hasTemplateConfig;
                     if (isTemplate)
                     {
                         var preparation = await WordOOXMLHelper.PrepareTemplate(memoryStream, absoluteResourceUri, this, flatten).ConfigureAwait(false);
                         tconfig = preparation.Item1;
-                        flattening = preparation.Item2;
+                        hasTemplateConfig = preparation.Item2;
                     }
                     else
-                        flattening = false;
+                        hasTemplateConfig = false;
 
-                    // A template is marked OoxmlDocumentTemplate only when PrepareTemplate reports
-                    // flattening; otherwise it is treated as Data.
-                    ResourceType resType = (isTemplate && flattening) ? ResourceType.OoxmlDocumentTemplate : ResourceType.Data;
+                    // A template is marked OoxmlDocumentTemplate only when PrepareTemplate finds its
+                    // template config; otherwise it is treated as Data.
+                    ResourceType resType = (isTemplate && hasTemplateConfig) ? ResourceType.OoxmlDocumentTemplate : ResourceType.Data;
                         
                     // ToArray copies the whole content regardless of the stream's position.
                     return new ResourceStream(absoluteResourceUri, memoryStream.ToArray(), resType, tconfig);

@@ -100,29 +100,29 @@ namespace Zenveza.Api
         /// </summary>
         public static TemplateConfig FromXml(XElement rootElement)
         {
-            TemplateConfig obj = new TemplateConfig();
+            TemplateConfig config = new TemplateConfig();
 
             XNamespace ns = XNamespace.Get("urn:lanraVik.zenveza.com");
 
             XElement nsElement = rootElement.Element(ns + "Namespaces");
             if (nsElement != null)
             {
-                obj.Namespaces = LoadNamespaces(nsElement);
+                config.Namespaces = LoadNamespaces(nsElement);
             }
 
             XElement ciElement = rootElement.Element(lanraVikControlInfoSet.RootName);
             if (ciElement != null)
             {
-                obj.ControlInfoSet = LoadControlInfos(ciElement);
+                config.ControlInfoSet = LoadControlInfos(ciElement);
             }
 
             XElement propElement = rootElement.Element(ns + PROPERTIES_ELEMENT);
             if (propElement != null)
             {
-                LoadProperties(propElement, obj);
+                LoadProperties(propElement, config);
             }
 
-            return obj;
+            return config;
         }
 
         private XElement SaveProperties()
@@ -180,7 +180,7 @@ namespace Zenveza.Api
 
         private static Dictionary<string, string> LoadNamespaces(XElement nsElement)
         {
-            Dictionary<string, string> df = new Dictionary<string, string>();
+            Dictionary<string, string> namespaces = new Dictionary<string, string>();
 
             XNamespace ns = XNamespace.Get("urn:lanraVik.zenveza.com");
             foreach (var entry in nsElement.Elements(ns + "Ns"))
@@ -189,9 +189,9 @@ namespace Zenveza.Api
                 string uri = entry.Attribute(ns + "uri").Value;
                 // Add throws on a repeated prefix, so the stored block must hold each prefix once.
                 // An Ns entry missing either attribute also throws.
-                df.Add(pfx, uri);
+                namespaces.Add(pfx, uri);
             }
-            return df;
+            return namespaces;
         }
     }
 }

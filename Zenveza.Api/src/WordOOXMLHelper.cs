@@ -109,9 +109,9 @@ namespace Zenveza.Api
             out int widthInEmu, out int heightInEmu)
         {
             // Horizontal
-            float imageWidth = (float)widthPix / horResPixPerInch;
+            float imageWidth = widthPix / horResPixPerInch;
             // Vertical
-            float imageHeight = (float)heightPix / vertResPixPerInch;
+            float imageHeight = heightPix / vertResPixPerInch;
 
             widthInEmu = (int)(imageWidth * 914400);
             heightInEmu = (int)(imageHeight * 914400);
@@ -572,8 +572,7 @@ namespace Zenveza.Api
             XmlReaderSettings xmlSettings = new XmlReaderSettings { CloseInput = true };
             using (var xmlReader = XmlReader.Create(stream, xmlSettings))
             {
-                var doc2 = XDocument.Load(xmlReader);
-                return doc2;
+                return XDocument.Load(xmlReader);
             }
         }
 
@@ -707,12 +706,12 @@ namespace Zenveza.Api
             {
                 if (ex.InnerException != null)
                 {
-                    Exception ex2 = ex;
-                    while (ex2.InnerException != null)
+                    Exception innermost = ex;
+                    while (innermost.InnerException != null)
                     {
-                        ex2 = ex2.InnerException;
+                        innermost = innermost.InnerException;
                     }
-                    throw ex2;
+                    throw innermost;
                 }
                 throw;
             }
@@ -731,10 +730,10 @@ namespace Zenveza.Api
                             lock (_cachedFlattenCCLock)
                             {
                                 var xslt = new XPathDocument(typeof(WordOOXMLHelper).Assembly.GetManifestResourceStream("Zenveza.Api.FlattenCC.xslt"));
-                                var x = new XslCompiledTransform(false);
-                                var xsltsetting = new XsltSettings(true, true);
-                                x.Load(xslt, xsltsetting, null);
-                                _cachedFlattenCC = x;
+                                var transform = new XslCompiledTransform(false);
+                                var settings = new XsltSettings(true, true);
+                                transform.Load(xslt, settings, null);
+                                _cachedFlattenCC = transform;
                             }
                         }
                     }

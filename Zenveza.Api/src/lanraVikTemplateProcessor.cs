@@ -66,8 +66,8 @@ namespace Zenveza.Api
                                 CloseInput = true
                             }))
                         {
-                            XmlWriterSettings wSet = new XmlWriterSettings();
-                            var writer = XmlWriter.Create(ms, wSet);
+                            XmlWriterSettings writerSettings = new XmlWriterSettings();
+                            var writer = XmlWriter.Create(ms, writerSettings);
 
                             // Output goes to a separate memory buffer because the part is still
                             // being read. It is fed back only after the reader has closed.
@@ -129,14 +129,14 @@ namespace Zenveza.Api
                                    System.Reflection.Assembly.GetExecutingAssembly().GetManifestResourceStream(string.Format("{0}.XmlQueryProcessor.xslt", typeof(lanraVikTemplateProcessor).Namespace))
                                 );
                                 // false means no debug information is generated.
-                                var cT = new XslCompiledTransform(false);
+                                var transform = new XslCompiledTransform(false);
 
                                 // Enables both the document() function and embedded script blocks
                                 // in the stylesheet.
-                                XsltSettings sets = new XsltSettings(true, true);
-                                cT.Load(doc, sets, null);
+                                XsltSettings settings = new XsltSettings(true, true);
+                                transform.Load(doc, settings, null);
 
-                                _cachedTransform = cT;
+                                _cachedTransform = transform;
                             }
                         }
                     }

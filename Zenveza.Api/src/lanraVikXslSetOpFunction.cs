@@ -47,10 +47,7 @@ namespace Zenveza.Api
             List<object> queryResults = new List<object>();
             while (it.MoveNext())
             {
-                var cur = it.Current;
-                object retNode = cur.Evaluate(exp.Clone());
-
-                queryResults.Add(retNode);
+                queryResults.Add(it.Current.Evaluate(exp.Clone()));
             }
 
             // Results are wrapped as item elements under a root so the caller gets a node-set. For
@@ -63,8 +60,7 @@ namespace Zenveza.Api
             XElement root = new XElement("root");
             foreach (var obj in list)
             {
-                XElement item = new XElement("item", obj);
-                root.Add(item);
+                root.Add(new XElement("item", obj));
             }
             return root.CreateNavigator();
         }

@@ -36,7 +36,7 @@ namespace Zenveza.Api
 
         #region XsltContext Members
 
-        public override IXsltContextFunction ResolveFunction(string prefix, string name, XPathResultType[] ArgTypes)
+        public override IXsltContextFunction ResolveFunction(string prefix, string name, XPathResultType[] argTypes)
         {
             if (string.IsNullOrWhiteSpace(name))
                 throw new ArgumentNullException("name");
