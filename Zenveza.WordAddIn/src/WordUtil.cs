@@ -49,11 +49,11 @@ namespace Zenveza.WordAddIn
             // cached. For example, "15.0" maps to V2013 and "12.0" to V2007.
             if (decimal.TryParse(Globals.ThisAddIn.Application.Version, NumberStyles.Any, CultureInfo.InvariantCulture, out version))
             {
-                if (version >= (decimal)16.0)
+                if (version >= 16.0m)
                 {
                     result = WordVersion.V2016OrAbove;
                 }
-                else if (version >= (decimal)15.0 && version < (decimal)16.0)
+                else if (version >= 15.0m && version < 16.0m)
                 {
                     result = WordVersion.V2013;
                 }
@@ -139,7 +139,7 @@ namespace Zenveza.WordAddIn
 
             // Numbering starts after the number of controls of this type already in tplConfig.
             // Uniqueness is checked against the active config's labels, ignoring case.
-            var exitingCcCount = tplConfig.ControlInfoSet.Count(ci => ci.ControlType == ccType);
+            var existingCcCount = tplConfig.ControlInfoSet.Count(ci => ci.ControlType == ccType);
 
             string label = null;
 
@@ -150,7 +150,7 @@ namespace Zenveza.WordAddIn
                 // The label is the enum name plus a counter. With two existing Image controls the
                 // first candidate is "Image3". If "image3" is already taken, "Image4" is tried
                 // next.
-                label = string.Format(CultureInfo.InvariantCulture, "{0}{1}", ccType, exitingCcCount + i);
+                label = string.Format(CultureInfo.InvariantCulture, "{0}{1}", ccType, existingCcCount + i);
 
                 i++;
             }
@@ -223,14 +223,14 @@ namespace Zenveza.WordAddIn
                     {
                         case WdContentControlType.wdContentControlRichText:
                             
-                            var ccEmbedded = vstoDoc.Controls.AddRichTextContentControl(id);
+                            var ccRichText = vstoDoc.Controls.AddRichTextContentControl(id);
                             
-                            ccEmbedded.Title = label;
+                            ccRichText.Title = label;
                             // Controls without content are locked so users cannot type into them.
                             // Container types stay editable to hold nested content.
-                            ccEmbedded.LockContents = !hasContent;
+                            ccRichText.LockContents = !hasContent;
 
-                            vstoCC = ccEmbedded;
+                            vstoCC = ccRichText;
                             
                             break;
 
@@ -499,12 +499,12 @@ namespace Zenveza.WordAddIn
 
             // WordOpenXML is Flat OPC XML. Whitespace is preserved so runs keep their spaces when
             // converted to a package.
-            using (Stream umf = FlatOPCManager.ConvertFlatOpcToPackage(XElement.Parse(doc.WordOpenXML, LoadOptions.PreserveWhitespace)))
+            using (Stream packageStream = FlatOPCManager.ConvertFlatOpcToPackage(XElement.Parse(doc.WordOpenXML, LoadOptions.PreserveWhitespace)))
             {
                 // Rewind so the whole package is copied no matter where the conversion left the
                 // position. The target stream's position is not changed.
-                umf.Seek(0, SeekOrigin.Begin);
-                umf.CopyTo(targetStream);
+                packageStream.Seek(0, SeekOrigin.Begin);
+                packageStream.CopyTo(targetStream);
             }
         }
 
@@ -535,19 +535,19 @@ namespace Zenveza.WordAddIn
 
             string filePath = null;
 
-            bool fileExists = true;
-            var iAppender = 0;
+            bool pathIsFree = true;
+            var suffixNumber = 0;
 
-            string appendix = filename;
+            string candidateName = filename;
 
             // An existing file is deleted and its name reused. If the delete fails, for example
             // because the file is still open, the loop tries "report(1)", then "report(2)", always
             // built from the base name.
             do
             {
-                fileExists = true;
+                pathIsFree = true;
 
-                filePath = Path.Combine(outputPath, appendix + fileExtentionForFormat);
+                filePath = Path.Combine(outputPath, candidateName + fileExtentionForFormat);
 
                 if (File.Exists(filePath))
                 {
@@ -557,14 +557,14 @@ namespace Zenveza.WordAddIn
                     }
                     catch (Exception ex)
                     {
-                        fileExists = false;
-                        iAppender++;
+                        pathIsFree = false;
+                        suffixNumber++;
 
-                        appendix = string.Format(CultureInfo.InvariantCulture, "{0}({1})", filename, iAppender);
+                        candidateName = string.Format(CultureInfo.InvariantCulture, "{0}({1})", filename, suffixNumber);
                     }
                 }
             }
-            while (!fileExists);
+            while (!pathIsFree);
 
             try
             {
@@ -583,27 +583,27 @@ namespace Zenveza.WordAddIn
             if (fileExtentionForFormat.Equals(".docx", StringComparison.OrdinalIgnoreCase))
             {
                 Documents wordDocs = wordApp.Documents;
-                object reference = filePath;
-                object saveChangesMissing = Missing.Value;
+                object fileName = filePath;
+                object confirmConversionsMissing = Missing.Value;
                 // Positional arguments for Documents.Open: ReadOnly is asReadonly, AddToRecentFiles
                 // is false, and Revert is true, so an already-open copy of this path is reloaded
                 // from disk.
                 object isReadOnly = asReadonly;
-                object fileMissing = false;
+                object addToRecentFiles = false;
                 object passwordDocumentMissing = Missing.Value;
                 object passwordTemplateMissing = Missing.Value;
-                object wordRevertUseTemplate = true;
-                object newDefaultTemplateMissing = Missing.Value;
+                object revert = true;
+                object writePasswordDocumentMissing = Missing.Value;
+                object writePasswordTemplateMissing = Missing.Value;
                 object formatMissing = Missing.Value;
                 object encodingMissing = Missing.Value;
-                object convertVisibleIfPossibleMissing = Missing.Value;
-                object openForWordMatch = Missing.Value;
-                object openAfterConvert = Missing.Value;
-                object openTransactionMissing = Missing.Value;
-                object addRecentMissing = Missing.Value;
+                object visibleMissing = Missing.Value;
+                object openAndRepairMissing = Missing.Value;
+                object documentDirectionMissing = Missing.Value;
+                object noEncodingDialogMissing = Missing.Value;
                 object xmlTransformMissing = Missing.Value;
 
-                return wordDocs.Open(ref reference, ref saveChangesMissing, ref isReadOnly, ref fileMissing, ref passwordDocumentMissing, ref passwordTemplateMissing, ref wordRevertUseTemplate, ref newDefaultTemplateMissing, ref formatMissing, ref encodingMissing, ref convertVisibleIfPossibleMissing, ref openForWordMatch, ref openAfterConvert, ref openTransactionMissing, ref addRecentMissing, ref xmlTransformMissing);
+                return wordDocs.Open(ref fileName, ref confirmConversionsMissing, ref isReadOnly, ref addToRecentFiles, ref passwordDocumentMissing, ref passwordTemplateMissing, ref revert, ref writePasswordDocumentMissing, ref writePasswordTemplateMissing, ref formatMissing, ref encodingMissing, ref visibleMissing, ref openAndRepairMissing, ref documentDirectionMissing, ref noEncodingDialogMissing, ref xmlTransformMissing);
             }
             
             OpenFileUsingSystem(filePath);

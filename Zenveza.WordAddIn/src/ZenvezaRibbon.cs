@@ -283,8 +283,7 @@ namespace Zenveza.WordAddIn
 
                 // The task pane is saved before the template config so that pending pane edits are
                 // included in what SaveTemplateConfig writes.
-                var tp = Globals.ThisAddIn.ActiveTaskPane;
-                (tp?.Control as ZenvezaTaskPane)?.Save();
+                (Globals.ThisAddIn.ActiveTaskPane?.Control as ZenvezaTaskPane)?.Save();
                 Globals.ThisAddIn.SaveTemplateConfig(doc, Globals.ThisAddIn.ActiveTemplateConfig);
                 // Exactly one of the two data arguments is non-null, chosen by the file extension.
                 ZenvezaContext.TestTemplate(Globals.ThisAddIn.Application, doc, asXml ? data : null, !asXml ? data : null, showProcessingLog, outputFormat, password);

@@ -159,12 +159,12 @@ namespace Zenveza.WordAddIn
 
         private TreeNode CreateTreeNode(CCHierarchie.CCHierarchieNode ccNode)
         {
-            TreeNode children = new TreeNode(MakeNodeName(ccNode.CCInfo));
-            children.Tag = ccNode.CCInfo.Id;
+            TreeNode treeNode = new TreeNode(MakeNodeName(ccNode.CCInfo));
+            treeNode.Tag = ccNode.CCInfo.Id;
             foreach (CCHierarchie.CCHierarchieNode childNode in ccNode.ChildNodes)
-                children.Nodes.Add(CreateTreeNode(childNode));
+                treeNode.Nodes.Add(CreateTreeNode(childNode));
 
-            return children;
+            return treeNode;
         }
 
         private string MakeNodeName(lanraVikControlInfo ccInfo)
@@ -217,7 +217,7 @@ namespace Zenveza.WordAddIn
                 }
             }
 
-            private void PopulateChildren(CCHierarchieNode parentCC, SdtElement parentElement, List<CCStruct> ccList)
+            private void PopulateChildren(CCHierarchieNode parentNode, SdtElement parentElement, List<CCStruct> ccList)
             {
                 // Children are matched by the parent's element, not by its Id, so two content
                 // controls that carry the same id each keep their own children.
@@ -225,7 +225,7 @@ namespace Zenveza.WordAddIn
                 {
                     CCHierarchieNode node = new CCHierarchieNode(ccChild.CCInfo);
                     PopulateChildren(node, ccChild.Element, ccList);
-                    parentCC.ChildNodes.Add(node);
+                    parentNode.ChildNodes.Add(node);
                 }
             }
 

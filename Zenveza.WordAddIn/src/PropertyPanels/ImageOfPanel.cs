@@ -79,14 +79,14 @@ namespace Zenveza.WordAddIn.PropertyPanels
             // Null counts as "1". Keep-ratio is on only when exactly one flag is "1": LockW "1"
             // with LockH "0" gives index 0 ("Width"), and the reverse gives 1 ("Height"), matching
             // SaveData.
-            bool lockH = ImageOfControlInfo.LockW == null || ImageOfControlInfo.LockW == "1";
-            bool lockW = ImageOfControlInfo.LockH == null || ImageOfControlInfo.LockH == "1";
+            bool lockW = ImageOfControlInfo.LockW == null || ImageOfControlInfo.LockW == "1";
+            bool lockH = ImageOfControlInfo.LockH == null || ImageOfControlInfo.LockH == "1";
 
-            cbKeepAspectRatio.Checked = (lockH != lockW);
+            cbKeepAspectRatio.Checked = (lockW != lockH);
             // When both are set, index 0 wins because it is assigned last. When both are "0", the
             // selection is left unchanged.
-            if (lockW) ddlLockType.SelectedIndex = 1;
-            if (lockH) ddlLockType.SelectedIndex = 0;
+            if (lockH) ddlLockType.SelectedIndex = 1;
+            if (lockW) ddlLockType.SelectedIndex = 0;
 
             // CheckedChanged fires only on a change, so this call covers values that already match
             // the designer defaults.

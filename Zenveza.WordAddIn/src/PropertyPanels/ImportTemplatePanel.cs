@@ -48,9 +48,7 @@ namespace Zenveza.WordAddIn.PropertyPanels
         {
             // e.Cancel is set from this check before the result is registered, so registration
             // sees the outcome of the required-field check.
-            bool cancel = MiscUtil.ValidateRequired(errorProvider, txtTemplate, "Template is required");
-
-            e.Cancel = cancel;
+            e.Cancel = MiscUtil.ValidateRequired(errorProvider, txtTemplate, "Template is required");
 
             MiscUtil.RegisterValidatingResult(sender, e);
         }

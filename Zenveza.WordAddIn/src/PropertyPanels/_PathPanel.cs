@@ -80,8 +80,7 @@ namespace Zenveza.WordAddIn.PropertyPanels
             }
             set
             {
-                string v = string.IsNullOrWhiteSpace(value) ? string.Empty : value.Trim();
-                txtPath.Text = v;
+                txtPath.Text = string.IsNullOrWhiteSpace(value) ? string.Empty : value.Trim();
             }
         }
 
